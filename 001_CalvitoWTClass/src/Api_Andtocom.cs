@@ -76,7 +76,7 @@ namespace Calvito.WTClass
                 post_data = "&client_id=" + s_key + "&response_type=client";
                 post_data += "&mode=" + mode + "&guid=" + guid;
                 //HTTP请求
-                string s_post = Api_Utiliy.HttpPost(s_url, post_data);
+                string s_post = Api_Server.HttpPost(s_url, post_data);
                 // An empty reply is reported as code 1, separate from a reply that fails to parse
                 // (1000).
                 if (s_post != "")

@@ -403,7 +403,7 @@ namespace Calvito.WTClass
             try
             {
                 string sql = "";
-                string senpy = PY.FullPY(t_senword);
+                string senpy = PinYinConverter.FullPY(t_senword);
                 if (Data_Sqlite.iData_Count("ATM_Sensitive where SVGuid='" + Sql_Text(guid) + "'"))
                 {
                     sql = "Update ATM_Sensitive set SVSenWord='" + Base_Code.InputText(t_senword) + "',";
@@ -594,7 +594,7 @@ namespace Calvito.WTClass
 
                     if (repword != "")
                     {
-                        senpy = PY.FullPY(repword);
+                        senpy = PinYinConverter.FullPY(repword);
 
                         // A word that already exists is updated, and only its replacement and
                         // pinyin change; its flag is kept. A new word is inserted with flag '1'. A

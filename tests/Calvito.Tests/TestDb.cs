@@ -1,0 +1,53 @@
+using System;
+using System.IO;
+using System.Text.RegularExpressions;
+using Calvito.WTClass;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Calvito.Tests
+{
+    /// <summary>
+    /// Every test shares one SQLite file, so all of them run in this one collection, on a database made fresh for the run.
+    /// </summary>
+    [CollectionDefinition("db")]
+    public class DbCollection : ICollectionFixture<DbFixture> { }
+
+    public class DbFixture
+    {
+        public DbFixture()
+        {
+            File.Delete(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "calvito.db"));
+        }
+    }
+
+    public static class TestDb
+    {
+        public static JObject J(string json)
+        {
+            return JObject.Parse(json);
+        }
+
+        /// <summary>
+        /// Creates a book through Book_Save with every column on and returns its guid.
+        /// </summary>
+        public static string NewBook(string title)
+        {
+            string form = new JObject { ["guid"] = "", ["title"] = title, ["tcover"] = "", ["tremark"] = "", ["flag"] = 1,
+                ["synopsis"] = 1, ["sharacter"] = 1, ["catalog"] = 1, ["story"] = 1, ["material"] = 1, ["ideas"] = 1, ["rules"] = 1 }.ToString();
+            JObject reply = J(new Api_Novel().Book_Save(form));
+            Assert.Equal(0, (int)reply["msg"]);
+            return Regex.Match((string)reply["data"], "class=\"ib-name\" id=\"([0-9a-f]{32})\"").Groups[1].Value;
+        }
+
+        /// <summary>
+        /// Adds a catalog entry through Catalog_Add and returns its guid.
+        /// </summary>
+        public static string Add(string flag, string mode, string book, string parent)
+        {
+            JObject reply = J(new Api_Catalog().Catalog_Add(flag, mode, book, parent));
+            Assert.Equal(0, (int)reply["msg"]);
+            return (string)reply["data"]["attributes"]["guid"];
+        }
+    }
+}
