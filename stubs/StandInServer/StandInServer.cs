@@ -35,7 +35,7 @@ namespace StandInServer
 
         private StandInServer(int port)
         {
-            dataDir = Path.GetDirectoryName(typeof(StandInServer).Assembly.Location);
+            dataDir = AppDomain.CurrentDomain.BaseDirectory;
             listener = new TcpListener(IPAddress.Loopback, port);
             listener.Start();
             Port = ((IPEndPoint)listener.LocalEndpoint).Port;
