@@ -372,7 +372,7 @@ namespace Calvito.WTClass
                 string basedir = System.AppDomain.CurrentDomain.BaseDirectory;
 
                 string guid = Guid.NewGuid().ToString("N");
-                string thumagepath_No = basedir + "\\pics\\character\\" + guid + ".jpg";
+                string thumagepath_No = Path.Combine(basedir, "pics", "character", guid + ".jpg");
 
                 if (!Directory.Exists(basedir + "\\pics\\character"))
                 {

@@ -374,7 +374,7 @@ namespace Calvito.WTClass
             {
                 string can_str = AppDomain.CurrentDomain.BaseDirectory;
                 string strName = Guid.NewGuid().ToString("N");
-                string fileNamepath = can_str + "\\pics\\cover\\" + strName + ".jpg";
+                string fileNamepath = Path.Combine(can_str, "pics", "cover", strName + ".jpg");
                 /*如果文件夹不存在，建立一个*/
                 if (!Directory.Exists(can_str + "\\pics\\cover"))
                 {
