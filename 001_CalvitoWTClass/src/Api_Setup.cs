@@ -511,7 +511,7 @@ namespace Calvito.WTClass
             int i3 = 0;
             if (flag.ToLower() == "up")
             {
-                dt = Data_Sqlite.iData_Table("Select * From ATM_Catalog where  TMpguid='" + SqlText(docid) + "' and TMDelFlag<>'1'  order by TMorder Asc,TMid Asc");
+                dt = Data_Sqlite.iData_Table("Select * From ATM_Catalog where  TMpguid='" + SqlText(docid) + "' and TMDelFlag<>'1'  order by TMorder Asc,TMid Desc");
                 if (dt.Rows.Count > 0)
                 {
                     for (int i = 0; i < dt.Rows.Count; i++)
@@ -537,7 +537,7 @@ namespace Calvito.WTClass
             }
             else
             {
-                dt = Data_Sqlite.iData_Table("Select * From ATM_Catalog where  TMpguid='" + SqlText(docid) + "' and TMDelFlag<>'1'  order by TMorder Asc,TMid Asc");
+                dt = Data_Sqlite.iData_Table("Select * From ATM_Catalog where  TMpguid='" + SqlText(docid) + "' and TMDelFlag<>'1'  order by TMorder Asc,TMid Desc");
                 if (dt.Rows.Count > 0)
                 {
                     for (int i = 0; i < dt.Rows.Count; i++)
