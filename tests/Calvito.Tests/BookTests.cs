@@ -23,16 +23,10 @@ namespace Calvito.Tests
             }
         }
 
-        private static string Settings(int story)
-        {
-            return new JObject { ["doc_interval"] = 30, ["doc_hicount"] = 20, ["doc_font"] = "宋体", ["doc_fontsize"] = "18px",
-                ["synopsis"] = 1, ["sharacter"] = 1, ["catalog"] = 1, ["story"] = story, ["material"] = 1, ["ideas"] = 1, ["rules"] = 1 }.ToString();
-        }
-
         [Fact]
         public void Book_Edit_new_form_takes_defaults_from_settings_and_Book_Save_updates()
         {
-            new Api_System().System_Save(Settings(0));
+            new Api_System().System_Save(Settings(story: 0));
             string form = (string)J(new Api_Novel().Book_Edit(""))["data"];
             Assert.Contains("<input type=\"checkbox\" id=\"book_story\"", form);
             Assert.Contains("<input type=\"checkbox\" checked=\"checked\" id=\"book_catalog\"", form);

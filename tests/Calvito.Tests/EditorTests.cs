@@ -55,7 +55,7 @@ namespace Calvito.Tests
         [Fact]
         public void Automatic_Save_prunes_history_past_the_kept_count_of_at_least_ten()
         {
-            new Api_System().System_Save(new JObject { ["doc_interval"] = 30, ["doc_hicount"] = 3, ["doc_font"] = "宋体", ["doc_fontsize"] = "18px" }.ToString());
+            new Api_System().System_Save(Settings(hicount: 3));
             string chapter = Chapter(NewBook("历史"));
             for (int i = 1; i <= 12; i++)
                 new Api_Automatic_Save().Automatic_Save(chapter, "3", "第" + i + "稿", i);
@@ -64,7 +64,7 @@ namespace Calvito.Tests
             Assert.Equal("3", rows.Rows[0]["THWords"].ToString());
             Assert.True(File.Exists(rows.Rows[0]["THFilePath"].ToString()));
             Assert.Equal(10, Directory.GetFiles(Path.GetDirectoryName(rows.Rows[0]["THFilePath"].ToString())).Length);
-            new Api_System().System_Save(new JObject { ["doc_interval"] = 30, ["doc_hicount"] = 20, ["doc_font"] = "宋体", ["doc_fontsize"] = "18px" }.ToString());
+            new Api_System().System_Save(Settings());
         }
 
         [Fact]

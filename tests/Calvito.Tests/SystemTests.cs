@@ -18,15 +18,14 @@ namespace Calvito.Tests
         {
             string form = (string)J(new Api_System().System_Info())["data"];
             Assert.Contains(Base_Machine.CalvitoSoftKey(), form);
-            string settings = new JObject { ["doc_interval"] = 45, ["doc_hicount"] = 20, ["doc_font"] = "楷体", ["doc_fontsize"] = "20px",
-                ["synopsis"] = 1, ["sharacter"] = 1, ["catalog"] = 1, ["story"] = 1, ["material"] = 1, ["ideas"] = 1, ["rules"] = 1 }.ToString();
+            string settings = Settings(interval: 45, font: "楷体", fontsize: "20px");
             Assert.Equal(0, (int)J(new Api_System().System_Save(settings))["msg"]);
             Assert.Contains("id=\"txt_write_space\" value=\"45\"", (string)J(new Api_System().System_Info())["data"]);
             string css = File.ReadAllText(Path.Combine(System.Windows.Forms.Application.StartupPath, "template", "css", "calvito_doc_user.css"));
             Assert.Contains("#editor p{font-family: \"楷体\"!important;font-size: 20px!important;}", css);
             Assert.Equal("45000", (string)J(new Api_Topic().Topic_Show("none", "3"))["matta"]);
             Assert.Equal(1000, (int)J(new Api_System().System_Save("not json"))["msg"]);
-            new Api_System().System_Save(settings.Replace("45", "30"));
+            new Api_System().System_Save(Settings());
         }
 
         private static string[] Page(int size, int skip, string search, out int count)

@@ -29,6 +29,15 @@ namespace Calvito.Tests
         }
 
         /// <summary>
+        /// The settings form (System_Formdata JSON): every column switch on unless story is 0.
+        /// </summary>
+        public static string Settings(int story = 1, int hicount = 20, int interval = 30, string font = "宋体", string fontsize = "18px")
+        {
+            return new JObject { ["doc_interval"] = interval, ["doc_hicount"] = hicount, ["doc_font"] = font, ["doc_fontsize"] = fontsize,
+                ["synopsis"] = 1, ["sharacter"] = 1, ["catalog"] = 1, ["story"] = story, ["material"] = 1, ["ideas"] = 1, ["rules"] = 1 }.ToString();
+        }
+
+        /// <summary>
         /// Creates a book through Book_Save with every column on and returns its guid.
         /// </summary>
         public static string NewBook(string title)
