@@ -466,7 +466,7 @@ namespace Calvito.WTClass
             // The default name is computed before the insert, so the new row is not counted among
             // the existing names.
             string m_name = Get_Catalog_Automatic(bookg_guid, Mflag, mbookmode);
-            string ptName = Data_Sqlite.DataRow_GetField("TMname", "ATM_Catalog where TMBGUID='" + Sql_Text(catalog_guid) + "'");
+            string ptName = Data_Sqlite.DataRow_GetField("TMname", "ATM_Catalog where TMGuid='" + Sql_Text(catalog_guid) + "'");
 
             try
             {
@@ -495,7 +495,7 @@ namespace Calvito.WTClass
                     myresult = new TreeDoc_Entity();
                     myattr = new TreeAttr_Entity();
 
-                    myattr.bookguid = dtRow["TMid"].ToString();
+                    myattr.bookguid = dtRow["TMBGuid"].ToString();
 
                     myattr.flag = Base_Code.Check_intid(dtRow["TMFlag"].ToString());
                     myattr.guid = dtRow["TMGuid"].ToString();
@@ -1004,7 +1004,7 @@ namespace Calvito.WTClass
                     myresult = new TreeDoc_Entity();
                     myattr = new TreeAttr_Entity();
 
-                    myattr.bookguid = dtRow["TMid"].ToString();
+                    myattr.bookguid = dtRow["TMBGuid"].ToString();
 
                     myattr.flag = Base_Code.Check_intid(dtRow["TMFlag"].ToString());
                     myattr.guid = dtRow["TMGuid"].ToString();

@@ -68,7 +68,7 @@ namespace Calvito.WTClass
                     TreeAttr_Entity qAttr = null;
                     qTree = new TreeDoc_Entity();
                     qAttr = new TreeAttr_Entity();
-                    qAttr.bookguid = dr["TMid"].ToString();
+                    qAttr.bookguid = dr["TMBGuid"].ToString();
                     qAttr.flag = Base_Code.Check_intid(dr["TMFlag"].ToString());
                     qAttr.guid = dr["TMGuid"].ToString();
                     qAttr.model = Convert.ToInt32(Base_Code.Check_intid(dr["TMModel"].ToString()));
@@ -350,7 +350,7 @@ namespace Calvito.WTClass
                     tOut.Append("<i class=\"fa fa-pencil\" aria-hidden=\"true\"></i></a>");
                     tOut.Append("<a href=\"javascript:void(0)\" onclick=\"rules_order('up','" + item["TMpguid"].ToString() + "','" + item["TMGuid"].ToString() + "')\" title=\"向上排序\">");
                     tOut.Append("<i class=\"fa fa-caret-up\" aria-hidden=\"true\"></i></a>");
-                    tOut.Append("<a href=\"javascript:void(0)\" onclick=\"rules_order('down','" + item["TMpguid"].ToString() + "','" + item["TMGuid"].ToString() + "')\" title=\"向上排序\">");
+                    tOut.Append("<a href=\"javascript:void(0)\" onclick=\"rules_order('down','" + item["TMpguid"].ToString() + "','" + item["TMGuid"].ToString() + "')\" title=\"向下排序\">");
                     tOut.Append("<i class=\"fa fa-caret-down\" aria-hidden=\"true\"></i></a>");
                     tOut.Append("</span>");
                     tOut.Append("<div class=\"layui-colla-content layui-show\">");
@@ -371,7 +371,7 @@ namespace Calvito.WTClass
                             tOut.Append("<i class=\"fa fa-pencil\" aria-hidden=\"true\"></i></a>");
                             tOut.Append("<a href=\"javascript:void(0)\" onclick=\"rules_order('up','" + items["TMpguid"].ToString() + "','" + items["TMGuid"].ToString() + "')\" title=\"向上排序\">");
                             tOut.Append("<i class=\"fa fa-caret-up\" aria-hidden=\"true\"></i></a>");
-                            tOut.Append("<a href=\"javascript:void(0)\" onclick=\"rules_order('down','" + items["TMpguid"].ToString() + "','" + items["TMGuid"].ToString() + "')\" title=\"向上排序\">");
+                            tOut.Append("<a href=\"javascript:void(0)\" onclick=\"rules_order('down','" + items["TMpguid"].ToString() + "','" + items["TMGuid"].ToString() + "')\" title=\"向下排序\">");
                             tOut.Append("<i class=\"fa fa-caret-down\" aria-hidden=\"true\"></i></a>");
                             tOut.Append("</span>");
                             tOut.Append("<div class=\"layui-colla-content layui-show\">");

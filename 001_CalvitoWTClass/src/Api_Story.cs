@@ -38,7 +38,7 @@ namespace Calvito.WTClass
             {
                 for (int i = 0; i < linkslist.Rows.Count; i++)
                 {
-                    thinkdata.Append("<em id=\"lb" + HttpUtility.HtmlAttributeEncode(linkslist.Rows[i]["SLSourceId"].ToString()) + "_" + HttpUtility.HtmlAttributeEncode(linkslist.Rows[i]["SLTargetId"].ToString()) + "\">" + HttpUtility.HtmlEncode(linkslist.Rows[i]["SLName"].ToString()) + "</em>");
+                    thinkdata.Append("<em id=\"lb" + HttpUtility.HtmlAttributeEncode(linkslist.Rows[i]["SLSourceId"].ToString()) + "_" + HttpUtility.HtmlAttributeEncode(linkslist.Rows[i]["SLTargetId"].ToString()) + "\">" + HttpUtility.HtmlEncode(Base.Base_Code.OutputText(linkslist.Rows[i]["SLName"].ToString())) + "</em>");
                 }
             }
 

@@ -403,7 +403,7 @@ namespace Calvito.WTClass
             try
             {
                 string sql = "";
-                string senpy = PinYinConverter.FullPY(t_senword);
+                string senpy = Base_Code.InputText(PinYinConverter.FullPY(t_senword));
                 if (Data_Sqlite.iData_Count("ATM_Sensitive where SVGuid='" + Sql_Text(guid) + "'"))
                 {
                     sql = "Update ATM_Sensitive set SVSenWord='" + Base_Code.InputText(t_senword) + "',";

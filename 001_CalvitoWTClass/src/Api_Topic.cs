@@ -330,6 +330,7 @@ namespace Calvito.WTClass
 				DataTable dt_synop = Data_Sqlite.iData_Table("select * From ATM_Topic_Synopsis where EAPGuid='"+row1["TMGuid"].ToString()+"' and EADelFlag='0' order by EAorder asc,EAid Asc");
 				if (dt_synop.Rows.Count>0){
 					foreach (DataRow rows in dt_synop.Rows){
+						d_time="";
 						if (Base_Code.OutputText(rows["EATime"].ToString())!="")
 						{
 							d_time=Base_Code.OutputText(rows["EATime"].ToString());

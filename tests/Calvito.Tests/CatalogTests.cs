@@ -46,6 +46,7 @@ namespace Calvito.Tests
             string book = NewBook("编号");
             string volume = Add("volume", "book", book, "");
             string first = Add("chapter", "book", book, volume);
+            Assert.Equal("新增卷1", Data_Sqlite.DataRow_GetField("TMpname", "ATM_Catalog where TMGuid='" + first + "'"));
             string second = Add("chapter", "book", book, volume);
             new Api_Catalog().Catalog_Save(first, "新增章12");
             new Api_Catalog().Catalog_Save(second, "新增章3");
@@ -116,8 +117,12 @@ namespace Calvito.Tests
         public void Catalog_Action_hides_an_entry_unless_hidden_ones_are_asked_for()
         {
             string book = NewBook("隐藏");
-            string volume = Add("volume", "book", book, "");
-            Assert.Equal(0, (int)J(new Api_Catalog().Catalog_Action("hide", volume))["msg"]);
+            JObject added = J(new Api_Catalog().Catalog_Add("volume", "book", book, ""));
+            Assert.Equal(book, (string)added["data"]["attributes"]["bookguid"]);
+            string volume = (string)added["data"]["attributes"]["guid"];
+            JObject hidden = J(new Api_Catalog().Catalog_Action("hide", volume));
+            Assert.Equal(0, (int)hidden["msg"]);
+            Assert.Equal(book, (string)hidden["data"]["attributes"]["bookguid"]);
             Assert.Empty(Tree(book, "book"));
             Assert.Equal("1", (string)Tree(book, "book", "1")[0]["attributes"]["hideflag"]);
             new Api_Catalog().Catalog_Action("show", volume);

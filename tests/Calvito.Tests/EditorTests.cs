@@ -111,7 +111,10 @@ namespace Calvito.Tests
 
             string axis = Add("chapter", "synopsis", book, "");
             new Api_Synopsis().Synopsis_Save(book, axis, "", "清晨", "出发", "离开村庄");
-            Assert.Contains(">清晨,出发,离开村庄</a>", (string)J(new Api_Topic().Doc_SynopsisList(book))["data"]);
+            new Api_Synopsis().Synopsis_Save(book, axis, "", "", "赶路", "翻山");
+            string events = (string)J(new Api_Topic().Doc_SynopsisList(book))["data"];
+            Assert.Contains(">清晨,出发,离开村庄</a>", events);
+            Assert.Contains(">赶路,翻山</a>", events);
 
             string chapter = Chapter(book);
             new Api_Afflatus().Afflatus_Save(chapter, "", "1", "开篇梗概");

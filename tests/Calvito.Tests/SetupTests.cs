@@ -30,6 +30,7 @@ namespace Calvito.Tests
             Assert.Contains("id=\"char_link\" checked=\"checked\"", (string)J(new Api_Setup().SetupGroup_Edit(group))["data"]);
             JObject saved = J(new Api_Setup().Setup_Save(group, "神兵", "0"));
             Assert.Equal("神兵", (string)saved["data"]["text"]);
+            Assert.Equal(book, (string)saved["data"]["attributes"]["bookguid"]);
             Assert.Equal("thtml_setup.html?bookguid=" + book + "&guid=" + group + "&model=5", (string)saved["matta"]);
             Assert.Contains("id=\"char_link\" type=\"checkbox\"", (string)J(new Api_Setup().SetupGroup_Edit(group))["data"]);
         }
@@ -68,8 +69,11 @@ namespace Calvito.Tests
             shown = new Api_Setup().Show_Rules(group);
             Assert.True(shown.IndexOf("峨眉") < shown.IndexOf("武当"));
             new Api_Setup().Rules_Order(group, a, "down");
+            string c = (string)J(new Api_Setup().Setup_Act_Save(book, a, "", "剑阵", "七人"))["guid"];
             shown = new Api_Setup().Show_Rules(group);
             Assert.True(shown.IndexOf("武当") < shown.IndexOf("峨眉"));
+            Assert.Contains("rules_order('down','" + group + "','" + a + "')\" title=\"向下排序\"", shown);
+            Assert.Contains("rules_order('down','" + a + "','" + c + "')\" title=\"向下排序\"", shown);
 
             Assert.Equal(0, (int)J(new Api_Setup().Rules_Del(a))["msg"]);
             Assert.DoesNotContain("峨眉", new Api_Setup().Show_Rules(group));

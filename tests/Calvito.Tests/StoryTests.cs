@@ -39,8 +39,8 @@ namespace Calvito.Tests
             Assert.Equal("error", story.Story_Links_Check(doc, "window" + root, "window" + a));
             Assert.Equal("ok", story.Story_Links_Check(doc, "window" + a, "window" + b));
             Assert.Equal(a + "," + b, (string)Node(doc, root)["snodeto"]);
-            Assert.Equal("ok", story.Story_LinksEdit("初见", doc, "window" + root, "window" + a));
-            Assert.Contains("<em id=\"lb" + root + "_" + a + "\">初见</em>", story.ThinlinkJson(doc));
+            Assert.Equal("ok", story.Story_LinksEdit("初见's", doc, "window" + root, "window" + a));
+            Assert.Contains("<em id=\"lb" + root + "_" + a + "\">初见&#39;s</em>", story.ThinlinkJson(doc));
 
             Assert.Equal("ok", story.Story_LinksDel(doc, root, a));
             Assert.Equal(b, (string)Node(doc, root)["snodeto"]);

@@ -61,6 +61,8 @@ namespace Calvito.Tests
             Assert.Equal("新换", Data_Sqlite.DataRow_GetField("SVReplacenWord", "ATM_Sensitive where SVGuid='" + guid + "'"));
             Assert.Equal(0, (int)J(new Api_System().Sensitive_Del(guid))["msg"]);
             Assert.Equal(1, (int)J(new Api_System().Sensitive_Del(guid))["msg"]);
+            Assert.Equal(0, (int)J(new Api_System().Sensitive_Save("", "小'明", "别", "0"))["msg"]);
+            Assert.Equal("xiao&#39;ming", Data_Sqlite.DataRow_GetField("SVSenPinyin", "ATM_Sensitive where SVSenWord='小&#39;明'"));
         }
 
         [Fact]
