@@ -12,7 +12,7 @@ namespace Calvito.Base
         {
             string s = Regex.Replace(html ?? "", @"\r?\n", "");
             s = Regex.Replace(s, @"<br\s*/?>|</p\s*>|</div\s*>", "\r\n", RegexOptions.IgnoreCase);
-            s = Regex.Replace(s, "<[^>]*>", "");
+            s = Base_Code.HTML_Cut(s);
             return WebUtility.HtmlDecode(s);
         }
     }
