@@ -59,8 +59,7 @@ namespace Calvito.Tests
         public void Book_Del_flags_the_book_its_catalog_and_topics()
         {
             string book = NewBook("将删");
-            string chapter = Add("chapter", "book", book, Add("volume", "book", book, ""));
-            new Api_Topic().Topic_Show(chapter, "3");
+            string chapter = Chapter(book);
             Assert.Equal(0, (int)J(new Api_Novel().Book_Del(book))["msg"]);
             Assert.DoesNotContain(book, (string)J(new Api_Novel().Novel_List())["data"]);
             Assert.Empty((JArray)J(new Api_Catalog().Catalog_List(book, "book", "1", "asc"))["data"]);

@@ -45,8 +45,7 @@ namespace Calvito.Tests
         public void GetWinFrmToWord_saves_the_chapter_text_without_tags()
         {
             string book = NewBook("导出");
-            string chapter = Add("chapter", "book", book, Add("volume", "book", book, ""));
-            new Api_Topic().Topic_Show(chapter, "3");
+            string chapter = Chapter(book);
             new Api_Automatic_Save().Automatic_Save(chapter, "3", "<p>第一段</p><p>第二段</p>", 6);
             string path = new Api_ToWord().GetWinFrmToWord("doc", chapter);
             Assert.EndsWith("新增章1.doc", path);

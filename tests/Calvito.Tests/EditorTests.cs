@@ -13,13 +13,6 @@ namespace Calvito.Tests
     [Collection("db")]
     public class EditorTests
     {
-        private static string Chapter(string book)
-        {
-            string chapter = Add("chapter", "book", book, Add("volume", "book", book, ""));
-            new Api_Topic().Topic_Show(chapter, "3");
-            return chapter;
-        }
-
         [Fact]
         public void Materials_Show_and_Topic_Show_mode_6_open_a_material_note()
         {

@@ -58,5 +58,15 @@ namespace Calvito.Tests
             Assert.Equal(0, (int)reply["msg"]);
             return (string)reply["data"]["attributes"]["guid"];
         }
+
+        /// <summary>
+        /// Adds a volume with one chapter and opens the chapter once, which creates its topic row.
+        /// </summary>
+        public static string Chapter(string book)
+        {
+            string chapter = Add("chapter", "book", book, Add("volume", "book", book, ""));
+            new Api_Topic().Topic_Show(chapter, "3");
+            return chapter;
+        }
     }
 }
