@@ -106,6 +106,7 @@ namespace Calvito.WTClass
                             s_sql += ",'" + Sql_Text(s_op) + "','" + Sql_Text(mode) + "')";
                             if (Data_Sqlite.iData_Update(s_sql))
                             {
+                                bool s_saved = true;
                                 // The material row is skipped if one already exists under this
                                 // GUID, so a repeated download does not duplicate content, though
                                 // the catalog insert above runs each time.
@@ -118,18 +119,29 @@ namespace Calvito.WTClass
                                     s_sql = "Insert into ATM_Materials(MMGuid,MMBookGuid";
                                     s_sql += ",MMname,MMWords,MMRemark";
                                     s_sql += ",MMContent,MMorder,MMLock";
-                                    // MMGuid is the remote guid argument while the catalog row
-                                    // uses the GUID returned by the service; these may differ.
-                                    s_sql += ",MMDelFlag) values('" + Sql_Text(guid) + "','" + Sql_Text(drm["TMBGuid"].ToString()) + "'";
+                                    // MMGuid is the GUID returned by the service, as in the catalog
+                                    // row, so Materials_Show finds the material by its entry.
+                                    s_sql += ",MMDelFlag) values('" + Sql_Text(s_sqlguid) + "','" + Sql_Text(drm["TMBGuid"].ToString()) + "'";
                                     s_sql += ",'" + Sql_Text(drm["TMname"].ToString()) + "','" + Base_Code.Check_intid(s_msg.data.words.ToString()) + "',''";
                                     s_sql += ",'" + Base_Code.InputText(s_msg.data.content) + "','10000','0','0')";
-                                    // The result of this insert is not checked; success is
-                                    // reported as soon as the catalog insert worked.
-                                    Data_Sqlite.iData_Update(s_sql);
+                                    s_saved = Data_Sqlite.iData_Update(s_sql);
                                 }
-                                //成功信息
-                                msg.msg = 0;
-                                msg.merror = "素材保存成功。";
+                                if (s_saved)
+                                {
+                                    //成功信息
+                                    msg.msg = 0;
+                                    msg.merror = "素材保存成功。";
+                                }
+                                else
+                                {
+                                    msg.msg = 1;
+                                    msg.merror = "保存失败";
+                                }
+                            }
+                            else
+                            {
+                                msg.msg = 1;
+                                msg.merror = "保存失败";
                             }
                         }
                         else

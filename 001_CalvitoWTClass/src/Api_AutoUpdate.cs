@@ -75,7 +75,7 @@ namespace Calvito.WTClass
             {
                 RemoteInfo UpInfo = f;
                 string[] temInfo = UpInfo.ReleaseVersion.Split('.');
-                for (int i = 0; i < temLocalArray.Length; i++)
+                for (int i = 0; i < temLocalArray.Length && i < temInfo.Length; i++)
                 {
                     if (int.Parse(temLocalArray[i]) < int.Parse(temInfo[i]))
                     {
@@ -99,7 +99,7 @@ namespace Calvito.WTClass
                 {
                     RemoteInfo UpInfo = f;
                     string[] temInfo = UpInfo.ReleaseVersion.Split('.');
-                    for (int i = 0; i < temLocalIgnoreArray.Length; i++)
+                    for (int i = 0; i < temLocalIgnoreArray.Length && i < temInfo.Length; i++)
                     {
                         if (int.Parse(temLocalIgnoreArray[i]) < int.Parse(temInfo[i]))
                         {

@@ -610,8 +610,8 @@ namespace Calvito.WTClass
                     myattr.guid = dtRow["TMGuid"].ToString();
                     myattr.model = Convert.ToInt32(Base_Code.Check_intid(dtRow["TMModel"].ToString()));
                     myattr.modelflag = dtRow["TMModelFlag"].ToString();
-                    myattr.modename = Base_Flag.Get_ModeFlag(Base_Code.Check_intid(dtRow["TMModel"].ToString()));
-                    myattr.ptguid = dtRow["TMGuid"].ToString();
+                    myattr.modename = Base_Flag.Get_ModeName(Base_Code.Check_intid(dtRow["TMModel"].ToString()));
+                    myattr.ptguid = dtRow["TMpguid"].ToString();
 
                     myresult.id = dtRow["TMid"].ToString();
                     myresult.text = Base_Code.OutputText(dtRow["TMname"].ToString());

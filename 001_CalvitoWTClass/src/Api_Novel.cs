@@ -386,8 +386,8 @@ namespace Calvito.WTClass
                 byte[] arr = Convert.FromBase64String(pic_data);
                 using (MemoryStream ms = new MemoryStream(arr))
                 {
-            Bitmap bmp = new Bitmap(ms);
-                    bmp.Save(fileNamepath, ImageFormat.Jpeg);
+                    using (Bitmap bmp = new Bitmap(ms))
+                        bmp.Save(fileNamepath, ImageFormat.Jpeg);
                     ms.Close();
                     path = "../pics/cover/"+strName + ".jpg";
                 }

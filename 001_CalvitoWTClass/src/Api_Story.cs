@@ -148,7 +148,7 @@ namespace Calvito.WTClass
                             }
                         }
 
-                      Data_Sqlite.iData_Update("update  ATM_Book_StoryNode set SNNodeto='" + strlink.ToString() + "' where  SNid='" + nodeList.Rows[i]["SNid"].ToString() + "'");
+                      Data_Sqlite.iData_Update("update  ATM_Book_StoryNode set SNNodeto=@p0 where  SNid=@p1", strlink.ToString(), nodeList.Rows[i]["SNid"].ToString());
 
 
                         #endregion
@@ -320,7 +320,7 @@ namespace Calvito.WTClass
                 }
             }
 
-           Data_Sqlite.iData_Update("update  ATM_Book_StoryNode set SNNodeto='" + strlink.ToString() + "' where  SNid='" + Sql_Text(sourceId) + "'");
+           Data_Sqlite.iData_Update("update  ATM_Book_StoryNode set SNNodeto=@p0 where  SNid=@p1", strlink.ToString(), sourceId);
 
         }
         #endregion
@@ -457,9 +457,9 @@ namespace Calvito.WTClass
                         DataList.stop = Base.Base_Code.Check_intid(directorylist.Rows[i]["SNTop"].ToString());
                         DataList.sleft = Base.Base_Code.Check_intid(directorylist.Rows[i]["SNLeft"].ToString());
                     }
-                    if (itemp < Convert.ToInt32(Base.Base_Code.Check_intid(directorylist.Rows[i]["SNTop"].ToString())))
+                    if (itemp < Convert.ToInt32(DataList.stop))
                     {
-                        itemp = Convert.ToInt32(Base.Base_Code.Check_intid(directorylist.Rows[i]["SNTop"].ToString()));
+                        itemp = Convert.ToInt32(DataList.stop);
                     }
                     DataList.snodeto = Base.Base_Code.Check_String_List(directorylist.Rows[i]["SNNodeto"].ToString());
 

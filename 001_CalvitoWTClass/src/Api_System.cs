@@ -171,31 +171,34 @@ namespace Calvito.WTClass
                     StreamWriter css_writer = new StreamWriter(file_css, Encoding.UTF8);
 
                     StringBuilder sb_css = new StringBuilder();
+                    // A single family name is quoted; a font stack (the default one holds commas and
+                    // quotes of its own) goes in as it is.
+                    string css_font = (sysmodel.doc_font ?? "").IndexOfAny(new char[] { ',', '"' }) < 0 ? "\"" + sysmodel.doc_font + "\"" : sysmodel.doc_font;
                     // The same font and size rules go on the editor and the topic preview. Each is
                     // applied to the container, its paragraphs and every descendant. !important
                     // lets them win over other stylesheets.
                     sb_css.Append("#editor *{");
-                    sb_css.Append("font-family: \"" + sysmodel.doc_font + "\"!important;");
+                    sb_css.Append("font-family: " + css_font + "!important;");
                     sb_css.Append("font-size: " + sysmodel.doc_fontsize + "!important;");
                     sb_css.Append("}");
                     sb_css.Append("#editor{");
-                    sb_css.Append("font-family: \"" + sysmodel.doc_font + "\"!important;");
+                    sb_css.Append("font-family: " + css_font + "!important;");
                     sb_css.Append("font-size: " + sysmodel.doc_fontsize + "!important;");
                     sb_css.Append("}");
                     sb_css.Append("#editor p{");
-                    sb_css.Append("font-family: \"" + sysmodel.doc_font + "\"!important;");
+                    sb_css.Append("font-family: " + css_font + "!important;");
                     sb_css.Append("font-size: " + sysmodel.doc_fontsize + "!important;");
                     sb_css.Append("}");
                     sb_css.Append("#topicpreview *{");
-                    sb_css.Append("font-family: \"" + sysmodel.doc_font + "\"!important;");
+                    sb_css.Append("font-family: " + css_font + "!important;");
                     sb_css.Append("font-size: " + sysmodel.doc_fontsize + "!important;");
                     sb_css.Append("}");
                     sb_css.Append("#topicpreview{");
-                    sb_css.Append("font-family: \"" + sysmodel.doc_font + "\"!important;");
+                    sb_css.Append("font-family: " + css_font + "!important;");
                     sb_css.Append("font-size: " + sysmodel.doc_fontsize + "!important;");
                     sb_css.Append("}");
                     sb_css.Append("#topicpreview p{");
-                    sb_css.Append("font-family: \"" + sysmodel.doc_font + "\"!important;");
+                    sb_css.Append("font-family: " + css_font + "!important;");
                     sb_css.Append("font-size: " + sysmodel.doc_fontsize + "!important;");
                     sb_css.Append("}");
 
@@ -408,7 +411,7 @@ namespace Calvito.WTClass
                 {
                     sql = "Update ATM_Sensitive set SVSenWord='" + Base_Code.InputText(t_senword) + "',";
                     sql += "SVReplacenWord='" + Base_Code.InputText(t_repword) + "',";
-                    sql += "SVSenPinyin='" + senpy + "',SVFlag='" + Base_Code.Check_intid(t_flag) + "' ";
+                    sql += "SVSenPinyin=@p0,SVFlag='" + Base_Code.Check_intid(t_flag) + "' ";
                     sql += " where SVGuid='" + Sql_Text(guid) + "'";
 
                 }
@@ -418,10 +421,10 @@ namespace Calvito.WTClass
                     sql = "Insert into ATM_Sensitive(SVGuid,SVSenWord,SVReplacenWord,";
                     sql += "SVSenPinyin,SVFlag) values(";
                     sql += "'" + guid + "','" + Base_Code.InputText(t_senword) + "','" + Base_Code.InputText(t_repword) + "',";
-                    sql += "'" + senpy + "','" + Base_Code.Check_intid(t_flag) + "')";
+                    sql += "@p0,'" + Base_Code.Check_intid(t_flag) + "')";
 
                 }
-                if (Data_Sqlite.iData_Update(sql))
+                if (Data_Sqlite.iData_Update(sql, senpy))
                 {
 
                     // The row is read back so the returned HTML shows the stored,
@@ -611,7 +614,7 @@ namespace Calvito.WTClass
                         }
                         else
                         {
-                            sql = "Update ATM_Sensitive set SVReplacenWord='" + Base_Code.InputText(strrepword) + "',";
+                            sql = "Update ATM_Sensitive set SVReplacenWord='" + strrepword + "',";
                             sql += "SVSenPinyin='" + senpy + "' ";
                             sql += " where SVSenWord='" + repword + "'";
 

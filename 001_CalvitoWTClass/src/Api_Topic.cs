@@ -686,9 +686,9 @@ namespace Calvito.WTClass
 		//格式化
 		public static string Doc_Format(string htmlcontent)
 		{
-			// Greedy match: everything from the first <script to the last </script> collapses into
-			// one paragraph break, including normal text that sits between two script blocks.
-			Regex sc = new Regex(@"<script[\s\S]+</script *>", RegexOptions.IgnoreCase);
+			// Lazy match: each script block, up to its own </script>, becomes one paragraph break;
+			// normal text between two script blocks stays.
+			Regex sc = new Regex(@"<script[\s\S]+?</script *>", RegexOptions.IgnoreCase);
 			Regex ey = new Regex(@"\<br[^\>]+\>", RegexOptions.IgnoreCase);
 			Regex py = new Regex(@"\<p[^\>]+\>", RegexOptions.IgnoreCase);
 			Regex di = new Regex(@"\<div[^\>]+\>", RegexOptions.IgnoreCase);

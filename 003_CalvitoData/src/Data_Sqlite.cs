@@ -38,9 +38,9 @@ namespace Calvito.Data
         }
 
         /// <summary>
-        /// 执行语句，至少改动一行时为true
+        /// 执行语句，至少改动一行时为true；values依次绑定为参数@p0、@p1……
         /// </summary>
-        public static bool iData_Update(string sql)
+        public static bool iData_Update(string sql, params object[] values)
         {
             if (string.IsNullOrEmpty(sql))
             {
@@ -51,6 +51,10 @@ namespace Calvito.Data
                 using (SqliteConnection conn = Open())
                 using (SqliteCommand cmd = new SqliteCommand(sql, conn))
                 {
+                    for (int i = 0; i < values.Length; i++)
+                    {
+                        cmd.Parameters.AddWithValue("@p" + i, values[i]);
+                    }
                     return cmd.ExecuteNonQuery() > 0;
                 }
             }

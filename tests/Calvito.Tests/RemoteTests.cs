@@ -55,6 +55,26 @@ namespace Calvito.Tests
         }
 
         [Fact]
+        public void CalviToDownApi_reports_a_failed_catalog_or_material_insert()
+        {
+            string book = NewBook("存败");
+            string folder = Add("volume", "material", book, "");
+            foreach (string table in new[] { "ATM_Catalog", "ATM_Materials" })
+            {
+                Data_Sqlite.iData_Update("delete from ATM_Materials where MMGuid='" + Known + "'");
+                Data_Sqlite.iData_Update("create trigger fail_insert before insert on " + table + " begin select raise(abort, 'full'); end");
+                try
+                {
+                    Assert.Equal(1, (int)J(new Api_Andtocom().CalviToDownApi(book, folder, "material", Known))["msg"]);
+                }
+                finally
+                {
+                    Data_Sqlite.iData_Update("drop trigger fail_insert");
+                }
+            }
+        }
+
+        [Fact]
         public void CalviToDownApi_of_an_unknown_guid_passes_the_remote_msg_and_adds_nothing()
         {
             string book = NewBook("空素材");

@@ -44,8 +44,10 @@ namespace Calvito.Tests
 
             Assert.Equal("ok", story.Story_LinksDel(doc, root, a));
             Assert.Equal(b, (string)Node(doc, root)["snodeto"]);
+            Assert.Equal("ok", story.Story_LinksAdd(doc, "window" + root, "o'k"));
+            Assert.Equal(b + ",ok", (string)Node(doc, root)["snodeto"]);
             Assert.Equal("ok", story.Story_NodeDel(doc, "window" + b));
-            Assert.Equal("", (string)Node(doc, root)["snodeto"]);
+            Assert.Equal("ok", (string)Node(doc, root)["snodeto"]);
             Assert.Equal("2", (string)J(story.Data_Int(doc))["total"]);
             story.Story_LinksAdd(doc, root, a);
             Assert.Equal("ok", story.Story_LinksAllDel(doc));

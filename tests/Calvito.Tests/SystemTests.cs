@@ -23,6 +23,9 @@ namespace Calvito.Tests
             Assert.Contains("id=\"txt_write_space\" value=\"45\"", (string)J(new Api_System().System_Info())["data"]);
             string css = File.ReadAllText(Path.Combine(System.Windows.Forms.Application.StartupPath, "template", "css", "calvito_doc_user.css"));
             Assert.Contains("#editor p{font-family: \"楷体\"!important;font-size: 20px!important;}", css);
+            new Api_System().System_Save(Settings(interval: 45, font: "\"Microsoft YaHei\",微软雅黑,宋体"));
+            css = File.ReadAllText(Path.Combine(System.Windows.Forms.Application.StartupPath, "template", "css", "calvito_doc_user.css"));
+            Assert.Contains("#editor{font-family: \"Microsoft YaHei\",微软雅黑,宋体!important;", css);
             Assert.Equal("45000", (string)J(new Api_Topic().Topic_Show("none", "3"))["matta"]);
             Assert.Equal(1000, (int)J(new Api_System().System_Save("not json"))["msg"]);
             new Api_System().System_Save(Settings());
