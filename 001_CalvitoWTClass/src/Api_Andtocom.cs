@@ -104,9 +104,11 @@ namespace Calvito.WTClass
                             // Fixed order 100000, unlocked and not deleted.
                             s_sql += ",'100000','0','0'";
                             s_sql += ",'" + Sql_Text(s_op) + "','" + Sql_Text(mode) + "')";
-                            if (Data_Sqlite.iData_Update(s_sql))
+                            // s_saved is false when the catalog insert, or the material insert
+                            // it runs, fails.
+                            bool s_saved = Data_Sqlite.iData_Update(s_sql);
+                            if (s_saved)
                             {
-                                bool s_saved = true;
                                 // The material row is skipped if one already exists under this
                                 // GUID, so a repeated download does not duplicate content, though
                                 // the catalog insert above runs each time.
@@ -126,17 +128,12 @@ namespace Calvito.WTClass
                                     s_sql += ",'" + Base_Code.InputText(s_msg.data.content) + "','10000','0','0')";
                                     s_saved = Data_Sqlite.iData_Update(s_sql);
                                 }
-                                if (s_saved)
-                                {
-                                    //成功信息
-                                    msg.msg = 0;
-                                    msg.merror = "素材保存成功。";
-                                }
-                                else
-                                {
-                                    msg.msg = 1;
-                                    msg.merror = "保存失败";
-                                }
+                            }
+                            if (s_saved)
+                            {
+                                //成功信息
+                                msg.msg = 0;
+                                msg.merror = "素材保存成功。";
                             }
                             else
                             {
