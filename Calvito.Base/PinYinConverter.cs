@@ -13,10 +13,6 @@ namespace Calvito.Base
         /// default reading, and characters absent from the map pass through unchanged.
         /// </summary>
         static Dictionary<char, string> charMap;
-        /// <summary>
-        /// Shared static field, so each conversion overwrites the previous value.
-        /// </summary>
-        static string romanized;
 
         /// <summary>
         /// Fills charMap once from the embedded pinyin.txt: one character a line, then its readings.

@@ -3,13 +3,6 @@ using System.Collections.Generic;
 namespace Calvito.Entity
 {
     /// <summary>
-    /// 小说实体
-    /// </summary>
-    public class Novel_Entity
-    {
-    }
-
-    /// <summary>
     /// 目录树节点
     /// </summary>
     public class TreeDoc_Entity

@@ -19,9 +19,6 @@ namespace Calvito.WTClass
 
             string cjson = "";
 
-            //小说实体类
-            Novel_Entity novel_e = new Novel_Entity();
-
             string sql = "";
             // The "s" format gives a sortable yyyy-MM-ddTHH:mm:ss string.
             string datetime = System.DateTime.Now.ToString("s");

@@ -422,8 +422,6 @@ namespace Calvito.WTClass
         {
             Public_Msg<TreeDoc_Entity> myRetaEntity = new Public_Msg<TreeDoc_Entity>();
 
-            StringBuilder merror = new StringBuilder();
-
             myRetaEntity.msg = 1000;
             myRetaEntity.merror = "数据异常";
 
@@ -581,8 +579,6 @@ namespace Calvito.WTClass
         {
             Public_Msg myRetaEntity = new Public_Msg();
 
-            StringBuilder merror = new StringBuilder();
-
             myRetaEntity.msg = 1000;
             myRetaEntity.merror = "数据异常";
             myRetaEntity.data = "";
@@ -713,7 +709,6 @@ namespace Calvito.WTClass
             myRetaEntity.msg = 1000;
             myRetaEntity.merror = "数据异常";
 
-            Novel_Entity mynovel = new Novel_Entity();
             try
             {
                 // The row is read before flagging so its TMid can be returned for removing the
@@ -858,8 +853,6 @@ namespace Calvito.WTClass
         {
             Public_Msg myRetaEntity = new Public_Msg();
 
-            StringBuilder merror = new StringBuilder();
-
             myRetaEntity.msg = 1000;
             myRetaEntity.merror = "数据异常";
 
@@ -972,16 +965,12 @@ namespace Calvito.WTClass
         {
             Public_Msg<TreeDoc_Entity> myRetaEntity = new Public_Msg<TreeDoc_Entity>();
 
-            StringBuilder merror = new StringBuilder();
-
             myRetaEntity.msg = 1000;
             myRetaEntity.merror = "数据异常";
 
-            Novel_Entity mynovel = new Novel_Entity();
             try
             {
                 string mysql = "";
-                string urlpath = "";
                 // Only "hide", in any case, sets TMLock to 1. Any other flag, including an unknown
                 // one, makes the entry visible.
                 if (flag.ToLower() == "hide")

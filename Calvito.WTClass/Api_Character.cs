@@ -61,8 +61,6 @@ namespace Calvito.WTClass
             sql += " order by MCorder asc,MCid desc";
             DataTable drs = Calvito.Data.Data_Sqlite.iData_Table(sql);
 
-            string savepath = System.AppDomain.CurrentDomain.BaseDirectory + "pic\\";
-
             foreach (DataRow dr in drs.Rows)
             {
                 html.Append("<div class=\"chara-li\"><div class=\"chinfo\"><div class=\"chpic\">");

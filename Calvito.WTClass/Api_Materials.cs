@@ -26,7 +26,6 @@ namespace Calvito.WTClass
             msg.msg = 0;
             msg.merror = "";
             string tccontent = ""; string thispath = DateTime.Now.ToString("s");
-            Novel_Entity model = new Novel_Entity();
             try
             {
                 string sql = ""; DataRow dr = null;

@@ -107,7 +107,6 @@ namespace Calvito.WTClass
             n_Msg.msg = 0;
             n_Msg.merror = "";
             string str = "";
-            Novel_Entity n_MD = new Novel_Entity();
             try
             {
                 string s_nstr = "select * From ATM_Novel where MNGUID='" + Sql_Text(guid) + "'";
@@ -129,7 +128,6 @@ namespace Calvito.WTClass
             StringBuilder stri = new StringBuilder();
             n_Msg.msg = 1000;
             n_Msg.merror = "数据异常";
-            Novel_Entity n_MD = new Novel_Entity();
             try
             {
                 Novel_Formdata n_Form = JsonConvert.DeserializeObject<Novel_Formdata>(formdata);
@@ -246,7 +244,6 @@ namespace Calvito.WTClass
             StringBuilder stri = new StringBuilder();
             n_Msg.msg = 1000;
             n_Msg.merror = "数据异常";
-            Novel_Entity n_MD = new Novel_Entity();
             try
             {
                 DataRow n_DR;
@@ -276,10 +273,8 @@ namespace Calvito.WTClass
         public string Book_Order(string guid, string flag)
         {
             Public_Msg n_Msg = new Public_Msg();
-            StringBuilder stri = new StringBuilder();
             n_Msg.msg = 1000;
             n_Msg.merror = "数据异常";
-            Novel_Entity n_MD = new Novel_Entity();
             try
             {
                 DataTable n_DT = null;
@@ -359,7 +354,6 @@ namespace Calvito.WTClass
             n_Msg.msg = 0;
             n_Msg.merror = "";
             string str = "";
-            Novel_Entity n_MD = new Novel_Entity();
             string s_nstr = "select * From ATM_Novel where MNGUID='" + Sql_Text(guid) + "'";
             DataRow n_DR = Data_Sqlite.iData_Row(s_nstr);
             str = new Api_Novel_Html().Book_Preview_Html(n_DR);

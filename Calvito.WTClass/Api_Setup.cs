@@ -28,7 +28,6 @@ namespace Calvito.WTClass
             msg.msg = 0;
             msg.merror = "";
             string tOut = "";
-            Novel_Entity modCol = new Novel_Entity();
             try
             {
                 string sqlcmd = "select * From ATM_Catalog where TMGuid='" + SqlText(guid) + "'";
@@ -54,7 +53,6 @@ namespace Calvito.WTClass
         public string Setup_Save(string t_guid,string t_name,string t_charflag)
         {
             Public_Msg<TreeDoc_Entity> msg = new Public_Msg<TreeDoc_Entity>();
-            StringBuilder tOut = new StringBuilder();
             msg.msg = 1000;
             msg.merror = "数据异常";            
             try
@@ -108,7 +106,6 @@ namespace Calvito.WTClass
             msg.msg = 0;
             msg.merror = "";
             string tOut = "";
-            Novel_Entity modCol = new Novel_Entity();
             try
             {
                 string sqlcmd = "select * From ATM_Novel where MNGUID='" + SqlText(guid) + "'";
@@ -130,7 +127,6 @@ namespace Calvito.WTClass
             StringBuilder tOut = new StringBuilder();
             msg.msg = 1000;
             msg.merror = "数据异常";
-            Novel_Entity sModel = new Novel_Entity();
             try
             {
                 STemplate_Formdata t_Entity = JsonConvert.DeserializeObject<STemplate_Formdata>(formdata);                
@@ -398,7 +394,6 @@ namespace Calvito.WTClass
             msg.msg = 0;
             msg.merror = "";
             string tOut = "";
-            Novel_Entity modCol = new Novel_Entity();
             try
             {
                 DataRow dr;
@@ -430,7 +425,6 @@ namespace Calvito.WTClass
             StringBuilder tOut = new StringBuilder();
             msg.msg = 1000;
             msg.merror = "数据异常";
-            Novel_Entity sModel = new Novel_Entity();
             try
             {
                 string sqlcmd = "";
@@ -508,7 +502,6 @@ namespace Calvito.WTClass
             int i1 = 0;
             int i2 = 0;
             string tidorder = "";
-            int i3 = 0;
             if (flag.ToLower() == "up")
             {
                 dt = Data_Sqlite.iData_Table("Select * From ATM_Catalog where  TMpguid='" + SqlText(docid) + "' and TMDelFlag<>'1'  order by TMorder Asc,TMid Desc");
@@ -546,7 +539,6 @@ namespace Calvito.WTClass
                         {
                             break;
                         }
-                        i3 = i + 1;
                         if (dt.Rows[i]["TMGuid"].ToString() == guid)
                         {
                             i1 = i + 1;
@@ -578,7 +570,6 @@ namespace Calvito.WTClass
             msg.msg = 0;
             msg.merror = "";
             string tOut = "";
-            Novel_Entity modCol = new Novel_Entity();
             try
             {
                 string sqlcmd = "select * From ATM_Novel where MNGUID='" + SqlText(guid) + "'";

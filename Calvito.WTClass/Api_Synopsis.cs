@@ -219,7 +219,6 @@ namespace Calvito.WTClass
         public string Synopsis_ToOrder(string jsondata)
         {
             Public_Msg msg = new Public_Msg();
-            StringBuilder str = new StringBuilder();
             msg.msg = 1000;
             msg.merror = "数据异常";
             try

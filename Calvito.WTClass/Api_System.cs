@@ -112,7 +112,6 @@ namespace Calvito.WTClass
             msg.merror = "数据异常";
 
 
-            Novel_Entity modelnov = new Novel_Entity();
             try
             {
                 System_Formdata sysmodel = JsonConvert.DeserializeObject<System_Formdata>(formdata);
@@ -399,7 +398,6 @@ namespace Calvito.WTClass
         public string Sensitive_Save(string guid, string t_senword, string t_repword, string t_flag)
         {
             Public_Msg<TreeDoc_Entity> msg = new Public_Msg<TreeDoc_Entity>();
-            StringBuilder sbhtml = new StringBuilder();
             msg.msg = 1000;
             msg.merror = "数据异常";
 
@@ -488,8 +486,6 @@ namespace Calvito.WTClass
             msg.msg = 1000;
             msg.merror = "数据异常";
 
-            Novel_Entity modelnov = new Novel_Entity();
-
             try
             {
 
@@ -546,7 +542,6 @@ namespace Calvito.WTClass
         public string Sensitive_Batch_Save(string worditem)
         {
             Public_Msg<TreeDoc_Entity> msg = new Public_Msg<TreeDoc_Entity>();
-            StringBuilder sbhtml = new StringBuilder();
             msg.msg = 1000;
             msg.merror = "数据异常";
 
@@ -720,7 +715,6 @@ namespace Calvito.WTClass
         {
 
             Public_Msg msg = new Public_Msg();
-            StringBuilder sbhtml = new StringBuilder();
             msg.msg = 1000;
             msg.merror = "数据异常";
             // Both entries go through InputText before they are compared and stored. The unlock
@@ -737,7 +731,6 @@ namespace Calvito.WTClass
             }
 
 
-            Novel_Entity modelnov = new Novel_Entity();
             try
             {
                 string sql = "";
@@ -786,7 +779,6 @@ namespace Calvito.WTClass
         {
 
             Public_Msg msg = new Public_Msg();
-            StringBuilder sbhtml = new StringBuilder();
             msg.msg = 1000;
             msg.merror = "数据异常";
             lockword = Base_Code.InputText(lockword);
@@ -800,7 +792,6 @@ namespace Calvito.WTClass
                 return JsonConvert.SerializeObject(msg);
             }
 
-            Novel_Entity modelnov = new Novel_Entity();
             try
             {
                 DataRow dr = System_DataRow();
@@ -839,7 +830,6 @@ namespace Calvito.WTClass
         {
 
             Public_Msg msg = new Public_Msg();
-            StringBuilder sbhtml = new StringBuilder();
             msg.msg = 1000;
             msg.merror = "数据异常";
             lockword = Base_Code.InputText(lockword);
@@ -851,7 +841,6 @@ namespace Calvito.WTClass
                 return JsonConvert.SerializeObject(msg);
             }
 
-            Novel_Entity modelnov = new Novel_Entity();
             try
             {
                 DataRow dr = System_DataRow();

@@ -232,7 +232,6 @@ namespace Calvito.WTClass
 			psg.msg = 0;
 			psg.merror="";				
 			StringBuilder level1=new StringBuilder();	
-			StringBuilder s_table=new StringBuilder();				
 			level1.Append("<li onclick=\"chooselidata('0','0','不限','character-input','im-character')\" class=\"lim-li1\">不限</li>");
 			string sql1 = "select TMid,TMGuid,TMname,TMBGuid,TMpguid,TMpname,TMPubFlag From ATM_Catalog where TMBGuid='"+Sql_Str(bookguid)+"' and TMDelFlag='0' and TMCharLock='1' and TMPubFlag>0 order by TMorder asc,TMid desc";
 			DataTable dt_level1 = Data_Sqlite.iData_Table(sql1);
@@ -268,7 +267,6 @@ namespace Calvito.WTClass
 			psg.msg = 0;
 			psg.merror="";				
 			StringBuilder level1=new StringBuilder();	
-			StringBuilder s_table=new StringBuilder();		
 			
 			// Only top-level entries are read here, meaning those whose TMpguid is null or empty.
 			// Children are fetched by parent guid, to a depth of three.
@@ -454,7 +452,6 @@ namespace Calvito.WTClass
 			psg.msg = 0;
 			psg.merror="";				
 			StringBuilder level1=new StringBuilder();	
-			StringBuilder leveltmp=new StringBuilder();	
 			// The newest versions come first. The body of each saved version lives in a file at
 			// THFilePath, and the row holds only its metadata and summary.
 			string sql = "select * From ATM_Topic_History where THTopicGuid='"+Sql_Str(guid)+"' order by THid desc";
