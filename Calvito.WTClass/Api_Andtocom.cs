@@ -88,8 +88,8 @@ namespace Calvito.WTClass
                         {
                             // The parent catalog name is read before the insert so the new entry
                             // can store it in TMpname.
-                            string s_bookflag = Data_Sqlite.DataRow_GetField("TMname", "ATM_Catalog where TMGuid='" + Sql_Text(catalog_guid) + "'");
-                            string s_op = Base_Flag.Get_ModeFlag(mode);
+                            string s_pname = Data_Sqlite.DataRow_GetField("TMname", "ATM_Catalog where TMGuid='" + Sql_Text(catalog_guid) + "'");
+                            string s_model = Base_Flag.Get_ModeFlag(mode);
 
                             string s_sql = "";
                             //目录添加
@@ -100,10 +100,10 @@ namespace Calvito.WTClass
                             // The title goes through InputText while identifiers go through
                             // Sql_Text; both are inlined into the SQL.
                             s_sql += ",TMModel,TMModelFlag) values('" + Sql_Text(s_sqlguid) + "','" + Sql_Text(bookguid) + "','" + Base_Code.InputText(s_msg.data.title) + "'";
-                            s_sql += ",'2','" + Sql_Text(catalog_guid) + "','" + Sql_Text(s_bookflag) + "'";
+                            s_sql += ",'2','" + Sql_Text(catalog_guid) + "','" + Sql_Text(s_pname) + "'";
                             // Fixed order 100000, unlocked and not deleted.
                             s_sql += ",'100000','0','0'";
-                            s_sql += ",'" + Sql_Text(s_op) + "','" + Sql_Text(mode) + "')";
+                            s_sql += ",'" + Sql_Text(s_model) + "','" + Sql_Text(mode) + "')";
                             // s_saved is false when the catalog insert, or the material insert
                             // it runs, fails.
                             bool s_saved = Data_Sqlite.iData_Update(s_sql);

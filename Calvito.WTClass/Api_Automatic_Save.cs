@@ -109,17 +109,17 @@ namespace Calvito.WTClass
                     // including the row just inserted. With doccount 10 and 12 rows, the 2 oldest
                     // are returned for removal.
                     sql = "Select * From ATM_Topic_History where THTopicGuid='" + Sql_Text(guid) + "' and THid not in (Select THid From ATM_Topic_History where THTopicGuid='" + Sql_Text(guid) + "' order by  THid desc limit " + doccount + ")";
-                    DataTable claim_list = Data_Sqlite.iData_Table(sql);
-                    foreach (DataRow claim_row in claim_list.Rows)
+                    DataTable prune_list = Data_Sqlite.iData_Table(sql);
+                    foreach (DataRow prune_row in prune_list.Rows)
                     {
-                        string claim_doc = claim_row["THFilePath"].ToString();
+                        string prune_file = prune_row["THFilePath"].ToString();
                         try
                         {
-                            File.Delete(claim_doc);
+                            File.Delete(prune_file);
                             // The row is removed only when File.Delete does not throw. A file that
                             // is already gone does not throw, so its row is still removed. Other
                             // failures leave the row, and the next save retries it.
-                            Data_Sqlite.iData_Update("Delete From ATM_Topic_History where THGuid='" + claim_row["THGuid"].ToString() + "'");
+                            Data_Sqlite.iData_Update("Delete From ATM_Topic_History where THGuid='" + prune_row["THGuid"].ToString() + "'");
                         }
                         catch
                         {

@@ -645,7 +645,7 @@ namespace Calvito.WTClass
         /// <returns>html</returns>
         public string Catalog_RenameUrl(TreeAttr_Entity mydata)
         {
-            string mreutl = "";
+            string mreurl = "";
             string mflag = mydata.flag.ToString();
             string mmode = mydata.model.ToString();
             string mguid = mydata.guid.ToString();
@@ -659,42 +659,42 @@ namespace Calvito.WTClass
                 case "synopsis":
                     if (mflag == "2")
                     {
-                        mreutl = "thtml_synopsis.html?bookguid=" + mbguid + "&guid=" + mguid + "&model=" + mmode;
+                        mreurl = "thtml_synopsis.html?bookguid=" + mbguid + "&guid=" + mguid + "&model=" + mmode;
                     }
                     break;
                 case "afflatus":
                     if (mflag == "2")
                     {
-                        mreutl = "thtml_afflatus.html?guid=" + mguid + "&model=" + mmode;
+                        mreurl = "thtml_afflatus.html?guid=" + mguid + "&model=" + mmode;
                     }
                     break;
                 case "book":
                     if (mflag == "2")
                     {
-                        mreutl = "thtml_topic.html?bookguid=" + mbguid + "&guid=" + mguid + "&model=" + mmode;
+                        mreurl = "thtml_topic.html?bookguid=" + mbguid + "&guid=" + mguid + "&model=" + mmode;
                     }
                     break;
                 case "stroy":
                     if (mflag == "2")
                     {
-                        mreutl = "thtml_stroy.html?guid=" + mguid + "&model=" + mmode;
+                        mreurl = "thtml_stroy.html?guid=" + mguid + "&model=" + mmode;
                     }
                     break;
                 case "setup":
-                    mreutl = "thtml_setup.html?bookguid=" + mbguid + "&guid=" + mguid + "&model=" + mmode;
+                    mreurl = "thtml_setup.html?bookguid=" + mbguid + "&guid=" + mguid + "&model=" + mmode;
                     break;
                 case "sharacter":
-                    mreutl = "thtml_character.html?bookguid=" + mbguid + "&guid=" + mguid + "&model=" + mmode;
+                    mreurl = "thtml_character.html?bookguid=" + mbguid + "&guid=" + mguid + "&model=" + mmode;
                     break;
                 case "material":
                     if (mflag == "2")
                     {
-                        mreutl = "thtml_material.html?bookguid=" + mbguid + "&guid=" + mguid + "&model=" + mmode;
+                        mreurl = "thtml_material.html?bookguid=" + mbguid + "&guid=" + mguid + "&model=" + mmode;
                     }
                     break;
             }
 
-            return mreutl;
+            return mreurl;
         }
         /// <summary>
         /// 删除
@@ -823,25 +823,25 @@ namespace Calvito.WTClass
             string mdttsql = "select TMname From ATM_Catalog where TMDelFlag='0' and TMBGUID='" + Sql_Text(bookguid) + "' and TMFlag='" + Sql_Text(flag) + "' and TMModel='" + Sql_Text(mode) + "' and TMname like '%" + ctName + "%' order by TMid desc";
             DataTable dt = Data_Sqlite.iData_Table(mdttsql);
 
-            int itest = 0;
-            int jtest = 0;
+            int suffix = 0;
+            int maxsuffix = 0;
             foreach (DataRow dr in dt.Rows)
             {
                 // The base name is stripped and the rest is read as a number. Only a larger value
                 // replaces the current maximum.
-                itest = Convert.ToInt32(Base_Code.Check_intid(dr["TMname"].ToString().Replace(ctName, "")));
-                if (itest < jtest)
+                suffix = Convert.ToInt32(Base_Code.Check_intid(dr["TMname"].ToString().Replace(ctName, "")));
+                if (suffix < maxsuffix)
                 {
 
                 }
                 else
                 {
-                    jtest = itest;
+                    maxsuffix = suffix;
                 }
             }
-            jtest = jtest + 1;
+            maxsuffix = maxsuffix + 1;
 
-            return ctName + jtest.ToString();//最后一个；
+            return ctName + maxsuffix.ToString();//最后一个；
 
         }
         /// <summary>

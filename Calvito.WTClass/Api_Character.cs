@@ -364,13 +364,13 @@ namespace Calvito.WTClass
         /// <param name="pic_data">base64图片</param>
         public string Images_Action(string pic_data)
         {
-            string thumagepath = "";
+            string picpath = "";
             try
             {
                 string basedir = System.AppDomain.CurrentDomain.BaseDirectory;
 
                 string guid = Guid.NewGuid().ToString("N");
-                string thumagepath_No = Path.Combine(basedir, "pics", "character", guid + ".jpg");
+                string picfile = Path.Combine(basedir, "pics", "character", guid + ".jpg");
 
                 if (!Directory.Exists(basedir + "\\pics\\character"))
                 {
@@ -378,15 +378,15 @@ namespace Calvito.WTClass
                 }
 
 
-                string dummyData = pic_data.Substring(pic_data.IndexOf(',') + 1).Trim('\0');
+                string base64data = pic_data.Substring(pic_data.IndexOf(',') + 1).Trim('\0');
 
-                byte[] arr = Convert.FromBase64String(dummyData);
+                byte[] arr = Convert.FromBase64String(base64data);
                 using (MemoryStream ms = new MemoryStream(arr))
                 using (System.Drawing.Bitmap rebuild = new System.Drawing.Bitmap(ms))
                 {
-                    rebuild.Save(thumagepath_No, System.Drawing.Imaging.ImageFormat.Jpeg);
+                    rebuild.Save(picfile, System.Drawing.Imaging.ImageFormat.Jpeg);
                     ms.Close();
-                    thumagepath = "../pics/character/" + guid + ".jpg";
+                    picpath = "../pics/character/" + guid + ".jpg";
                 }
 
             }
@@ -394,7 +394,7 @@ namespace Calvito.WTClass
             {
 
             }
-            return thumagepath;
+            return picpath;
 
         }
 

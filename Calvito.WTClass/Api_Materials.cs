@@ -7,7 +7,7 @@ using Calvito.Data;
 using Calvito.Entity;
 
 using Newtonsoft.Json;
-using Topic_Enitty = Calvito.Entity.Topic_Entity;
+using Topic_Entity = Calvito.Entity.Topic_Entity;
 
 namespace Calvito.WTClass
 {
@@ -21,11 +21,11 @@ namespace Calvito.WTClass
         /// </summary>
         public string Materials_Show(string guid)
         {
-            Public_Msg<Topic_Enitty.Topic_View_Entity> msg = new Public_Msg<Topic_Enitty.Topic_View_Entity>();
-            Topic_Enitty.Topic_View_Entity bean = new Topic_Enitty.Topic_View_Entity();
+            Public_Msg<Topic_Entity.Topic_View_Entity> msg = new Public_Msg<Topic_Entity.Topic_View_Entity>();
+            Topic_Entity.Topic_View_Entity bean = new Topic_Entity.Topic_View_Entity();
             msg.msg = 0;
             msg.merror = "";
-            string tccontent = ""; string thispath = DateTime.Now.ToString("s");
+            string tccontent = ""; string adddate = DateTime.Now.ToString("s");
             try
             {
                 string sql = ""; DataRow dr = null;
@@ -37,7 +37,7 @@ namespace Calvito.WTClass
                     sql += ",MMContent,MMorder,MMLock";
                     sql += ",MMDelFlag,MMAddDate) values('" + SqlValue(guid) + "','" + SqlValue(drs["TMBGuid"].ToString()) + "'";
                     sql += ",'" + SqlValue(drs["TMname"].ToString()) + "','0',''";
-                    sql += ",'','10000','0','0','" + thispath + "')";
+                    sql += ",'','10000','0','0','" + adddate + "')";
                     Data_Sqlite.iData_Update(sql);
                 }
                 sql = "select * From ATM_Materials where MMGuid='" + SqlValue(guid) + "'";

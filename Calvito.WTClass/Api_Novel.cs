@@ -366,13 +366,13 @@ namespace Calvito.WTClass
             string path = "";
             try 
             {
-                string can_str = AppDomain.CurrentDomain.BaseDirectory;
+                string basedir = AppDomain.CurrentDomain.BaseDirectory;
                 string strName = Guid.NewGuid().ToString("N");
-                string fileNamepath = Path.Combine(can_str, "pics", "cover", strName + ".jpg");
+                string fileNamepath = Path.Combine(basedir, "pics", "cover", strName + ".jpg");
                 /*如果文件夹不存在，建立一个*/
-                if (!Directory.Exists(can_str + "\\pics\\cover"))
+                if (!Directory.Exists(basedir + "\\pics\\cover"))
                 {
-                    Directory.CreateDirectory(can_str + "\\pics\\cover");
+                    Directory.CreateDirectory(basedir + "\\pics\\cover");
                 }
                 
                 pic_data = pic_data.Substring(pic_data.IndexOf(',') + 1);

@@ -402,43 +402,43 @@ namespace Calvito.WTClass
 		/// </summary>
 		public string DocAfflatusFlas(string flag)
 		{
-			string wa = "";
+			string label = "";
 			switch (Base_Code.Check_intid(flag))
 			{
 				case "1":
-				  wa = "<label style=\"background-color: #444444;\">梗概</label>";
+				  label = "<label style=\"background-color: #444444;\">梗概</label>";
 				  break;
 				case "2":
-  				  wa = "<label style=\"background-color: #BF00FF;\">渴望</label>";
+  				  label = "<label style=\"background-color: #BF00FF;\">渴望</label>";
   				  break;
 				case "3":
-				  wa = "<label style=\"background-color: #006DD9;\">障碍</label>";
+				  label = "<label style=\"background-color: #006DD9;\">障碍</label>";
 				  break;
 				case "4":
-				  wa = "<label style=\"background-color: #008C00;\">行动</label>";
+				  label = "<label style=\"background-color: #008C00;\">行动</label>";
 				  break;
 				case "5":
-				  wa = "<label style=\"background-color: #D90000;\">结局</label>";
+				  label = "<label style=\"background-color: #D90000;\">结局</label>";
 				  break;
 				case "6":
-				  wa = "<label style=\"background-color: #B200B2;\">金句</label>";
+				  label = "<label style=\"background-color: #B200B2;\">金句</label>";
 				  break;
 				case "7":
-				  wa = "<label style=\"background-color: #7373FF;\">伏笔</label>";
+				  label = "<label style=\"background-color: #7373FF;\">伏笔</label>";
 				  break;
 				case "8":
-				  wa = "<label style=\"background-color: #FF4DFF;\">悬念</label>";
+				  label = "<label style=\"background-color: #FF4DFF;\">悬念</label>";
 				  break;
 				// An empty flag shows the same label as category 2. In practice Check_intid
 				// probably never returns an empty string, but that is not proven here.
 				case "":
-  				  wa = "<label style=\"background-color: #BF00FF;\">渴望</label>";
+  				  label = "<label style=\"background-color: #BF00FF;\">渴望</label>";
   				  break;
 				default:
-				  wa = "<label style=\"background-color: #666666;\">其它</label>";
+				  label = "<label style=\"background-color: #666666;\">其它</label>";
 				  break;
 			}
-			return wa;
+			return label;
 		}
 		#endregion
 
