@@ -242,7 +242,6 @@ namespace Calvito.WTClass
         public string Afflatus_ToOrder(string jsondata)
         {
             Public_Msg ms = new Public_Msg();
-            StringBuilder strhtml = new StringBuilder();
             ms.msg = 1000;
             ms.merror = "数据异常";
             try
@@ -264,7 +263,6 @@ namespace Calvito.WTClass
                 ms.msg = 0;
                 ms.merror = "保存成功";
                 ms.guid = "";
-                ms.data = strhtml.ToString();
                 ms.data = "";
             }
             catch

@@ -64,8 +64,6 @@ namespace Calvito.WTClass
             Public_Msg msg = new Public_Msg();
             msg.msg = 0;
             msg.merror = "";
-            // s_data stays empty in every path; results are reported only through msg and merror.
-            string s_data = "";
             try
             {
                 string s_url = Api_Config.System_Service_RefreshAPI + "?action=fauto";
@@ -167,7 +165,7 @@ namespace Calvito.WTClass
                 msg.merror = "数据错误。";
             }
             // 返回数据的内容赋值
-            msg.data = s_data.ToString();
+            msg.data = "";
 
             return JsonConvert.SerializeObject(msg);
         }

@@ -71,9 +71,8 @@ namespace Calvito.WTClass
 
             List<RemoteInfo> suitable = new List<RemoteInfo>();
             List<RemoteInfo> result = new List<RemoteInfo>();
-            foreach (RemoteInfo f in List_VerList)
+            foreach (RemoteInfo UpInfo in List_VerList)
             {
-                RemoteInfo UpInfo = f;
                 string[] temInfo = UpInfo.ReleaseVersion.Split('.');
                 for (int i = 0; i < temLocalArray.Length && i < temInfo.Length; i++)
                 {
@@ -95,9 +94,8 @@ namespace Calvito.WTClass
 
             if (isClickUpdate == "0")
             {
-                foreach (RemoteInfo f in suitable)
+                foreach (RemoteInfo UpInfo in suitable)
                 {
-                    RemoteInfo UpInfo = f;
                     string[] temInfo = UpInfo.ReleaseVersion.Split('.');
                     for (int i = 0; i < temLocalIgnoreArray.Length && i < temInfo.Length; i++)
                     {

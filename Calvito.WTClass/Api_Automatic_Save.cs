@@ -17,8 +17,6 @@ namespace Calvito.WTClass
             c.msg = 1;
             c.merror = "";
 
-            string cjson = "";
-
             string sql = "";
             // The "s" format gives a sortable yyyy-MM-ddTHH:mm:ss string.
             string datetime = System.DateTime.Now.ToString("s");
@@ -57,7 +55,7 @@ namespace Calvito.WTClass
                     }
                     break;
             }
-            c.data = cjson.ToString();
+            c.data = "";
             return JsonConvert.SerializeObject(c);
         }
 
@@ -69,8 +67,6 @@ namespace Calvito.WTClass
             DataRow doccheck = new Api_System().System_DataRow();
             c.msg = 1;
             c.merror = "";
-
-            string cjson = "";
             try
             {
                 string sql = "";
@@ -140,7 +136,7 @@ namespace Calvito.WTClass
                 c.msg = 1000;
                 c.merror = "数据错误。";
             }
-            c.data = cjson.ToString();
+            c.data = "";
             return JsonConvert.SerializeObject(c);
         }
         public static void History_File_Write(string path_directory, string filename, string content)
@@ -151,8 +147,7 @@ namespace Calvito.WTClass
             }
             // The file name is new each time, so appending in practice creates a fresh file.
             StreamWriter sw = File.AppendText(path_directory + filename);
-            string text = content;
-            sw.WriteLine(text);
+            sw.WriteLine(content);
             sw.Close();
         }
 

@@ -71,8 +71,6 @@ namespace Calvito.WTClass
                 // Word receives plain text, so markup such as the strong tags and line breaks used
                 // for gist headings is converted here before insertion.
                 str = HtmlToText.Convert(str);
-                StringBuilder text = new StringBuilder();
-                text.Append(str);
 
                 string fpath = System.IO.Path.GetTempPath();
                 // The file name comes from stored titles unchanged apart from OutputText, so a
@@ -103,7 +101,7 @@ namespace Calvito.WTClass
                 //定位保存范围
                 new_doc.Content.SetRange(0, 0);
                 // Assigning Content.Text replaces the whole document body with the converted text.
-                new_doc.Content.Text = text.ToString();
+                new_doc.Content.Text = str;
 
                 // SaveAs takes its arguments by ref as objects, so the path is boxed first.
                 object savePath = path;
