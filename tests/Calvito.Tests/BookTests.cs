@@ -27,16 +27,16 @@ namespace Calvito.Tests
         public void Book_Edit_new_form_takes_defaults_from_settings_and_Book_Save_updates()
         {
             new Api_System().System_Save(Settings(story: 0));
-            string form = (string)J(new Api_Novel().Book_Edit(""))["data"];
+            string form = (string)Reply(new Api_Novel().Book_Edit(""))["data"];
             Assert.Contains("<input type=\"checkbox\" id=\"book_story\"", form);
             Assert.Contains("<input type=\"checkbox\" checked=\"checked\" id=\"book_catalog\"", form);
             new Api_System().System_Save(Settings(1));
-            Assert.Contains("checked=\"checked\" id=\"book_story\"", (string)J(new Api_Novel().Book_Edit(""))["data"]);
+            Assert.Contains("checked=\"checked\" id=\"book_story\"", (string)Reply(new Api_Novel().Book_Edit(""))["data"]);
 
             string book = NewBook("旧名");
             string update = new JObject { ["guid"] = book, ["title"] = "新名", ["tcover"] = "", ["tremark"] = "概述'一", ["catalog"] = 1 }.ToString();
-            Assert.Equal(0, (int)J(new Api_Novel().Book_Save(update))["msg"]);
-            string edit = (string)J(new Api_Novel().Book_Edit(book))["data"];
+            Assert.Equal(0, (int)Reply(new Api_Novel().Book_Save(update))["msg"]);
+            string edit = (string)Reply(new Api_Novel().Book_Edit(book))["data"];
             Assert.Contains("value=\"新名\"", edit);
             Assert.Contains(">概述'一</textarea>", edit);
             Assert.Contains("id=\"book_story\" name=\"story\"", edit);
@@ -48,7 +48,7 @@ namespace Calvito.Tests
         {
             string form = new JObject { ["guid"] = "", ["title"] = "只写作", ["catalog"] = 1 }.ToString();
             new Api_Novel().Book_Save(form);
-            string list = (string)J(new Api_Novel().Novel_List())["data"];
+            string list = (string)Reply(new Api_Novel().Novel_List())["data"];
             string own = list.Substring(list.IndexOf("只写作"));
             own = own.Substring(0, own.IndexOf("</ul>"));
             Assert.Contains(">写作</a>", own);
@@ -60,15 +60,15 @@ namespace Calvito.Tests
         {
             string book = NewBook("将删");
             string chapter = Chapter(book);
-            Assert.Equal(0, (int)J(new Api_Novel().Book_Del(book))["msg"]);
-            Assert.DoesNotContain(book, (string)J(new Api_Novel().Novel_List())["data"]);
-            Assert.Empty((JArray)J(new Api_Catalog().Catalog_List(book, "book", "1", "asc"))["data"]);
+            Assert.Equal(0, (int)Reply(new Api_Novel().Book_Del(book))["msg"]);
+            Assert.DoesNotContain(book, (string)Reply(new Api_Novel().Novel_List())["data"]);
+            Assert.Empty((JArray)Reply(new Api_Catalog().Catalog_List(book, "book", "1", "asc"))["data"]);
             Assert.Equal("1", Data_Sqlite.DataRow_GetField("AMDelFlag", "ATM_Topic where AMGuid='" + chapter + "'"));
         }
 
         private static int Position(string book)
         {
-            return ((string)J(new Api_Novel().Novel_List())["data"]).IndexOf(book);
+            return ((string)Reply(new Api_Novel().Novel_List())["data"]).IndexOf(book);
         }
 
         private static string Order()
@@ -108,7 +108,7 @@ namespace Calvito.Tests
             new Api_Topic().Topic_Show(two, "3");
             new Api_Automatic_Save().Automatic_Save(one, "3", "<p>一</p>", 1200);
             new Api_Automatic_Save().Automatic_Save(two, "3", "<p>二</p>", 800);
-            string html = (string)J(new Api_Novel().Book_Preview(book))["data"];
+            string html = (string)Reply(new Api_Novel().Book_Preview(book))["data"];
             Assert.Contains("预览书", html);
             Assert.Contains("字数：2000字", html);
             Assert.Contains("新增卷1·共2章<span>本卷共2000字</span>", html);

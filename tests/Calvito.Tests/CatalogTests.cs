@@ -14,7 +14,7 @@ namespace Calvito.Tests
     {
         private static JArray Tree(string book, string mode, string thide = "0")
         {
-            return (JArray)J(new Api_Catalog().Catalog_List(book, mode, thide, "asc"))["data"];
+            return (JArray)Reply(new Api_Catalog().Catalog_List(book, mode, thide, "asc"))["data"];
         }
 
         private static string Names(JArray nodes)
@@ -28,7 +28,7 @@ namespace Calvito.Tests
             string book = NewBook("根目录");
             Add("volume", "setup", book, "");
             Add("volume", "book", book, "");
-            JArray roots = (JArray)J(new Api_Catalog().Catalog_ByBook(book, "setup"))["data"];
+            JArray roots = (JArray)Reply(new Api_Catalog().Catalog_ByBook(book, "setup"))["data"];
             Assert.Equal("新增设定目录1", (string)roots.Single()["tname"]);
         }
 
@@ -60,12 +60,12 @@ namespace Calvito.Tests
             string book = NewBook("改名");
             string volume = Add("volume", "book", book, "");
             string chapter = Add("chapter", "book", book, volume);
-            Assert.Contains("value=\"新增章1\"", (string)J(new Api_Catalog().Catalog_Edit(chapter))["data"]);
-            JObject saved = J(new Api_Catalog().Catalog_Save(chapter, "第一章"));
+            Assert.Contains("value=\"新增章1\"", (string)Reply(new Api_Catalog().Catalog_Edit(chapter))["data"]);
+            JObject saved = Reply(new Api_Catalog().Catalog_Save(chapter, "第一章"));
             Assert.Equal("thtml_topic.html?bookguid=" + book + "&guid=" + chapter + "&model=3", (string)saved["data"]);
             Assert.Equal("写作：第一章", (string)saved["guid"]);
-            Assert.Equal("", (string)J(new Api_Catalog().Catalog_Save(volume, "第一卷"))["data"]);
-            Assert.Equal(1, (int)J(new Api_Catalog().Catalog_Save("none", "x"))["msg"]);
+            Assert.Equal("", (string)Reply(new Api_Catalog().Catalog_Save(volume, "第一卷"))["data"]);
+            Assert.Equal(1, (int)Reply(new Api_Catalog().Catalog_Save("none", "x"))["msg"]);
         }
 
         [Fact]
@@ -73,9 +73,9 @@ namespace Calvito.Tests
         {
             string book = NewBook("删目录");
             string volume = Add("volume", "book", book, "");
-            Assert.Equal(0, (int)J(new Api_Catalog().Catalog_Del(volume))["msg"]);
+            Assert.Equal(0, (int)Reply(new Api_Catalog().Catalog_Del(volume))["msg"]);
             Assert.Empty(Tree(book, "book"));
-            Assert.Equal(1, (int)J(new Api_Catalog().Catalog_Del("none"))["msg"]);
+            Assert.Equal(1, (int)Reply(new Api_Catalog().Catalog_Del("none"))["msg"]);
         }
 
         private static string Drag(string point, string source, string target, string parent, params Catalog_Move_List_Entity[] children)
@@ -91,7 +91,7 @@ namespace Calvito.Tests
             string a = Add("volume", "book", book, "");
             string b = Add("volume", "book", book, "");
             string c = Add("volume", "book", book, "");
-            Assert.Equal(0, (int)J(Drag("top", c, a, ""))["msg"]);
+            Assert.Equal(0, (int)Reply(Drag("top", c, a, ""))["msg"]);
             Assert.Equal("新增卷3,新增卷1,新增卷2", Names(Tree(book, "book")));
             Drag("bottom", c, b, "");
             Assert.Equal("新增卷1,新增卷2,新增卷3", Names(Tree(book, "book")));
@@ -110,17 +110,17 @@ namespace Calvito.Tests
             string two = Add("chapter", "book", book, "");
             Drag("top", two, one, volume, new Catalog_Move_List_Entity { liguid = two, liorder = 1 }, new Catalog_Move_List_Entity { liguid = one, liorder = 2 });
             Assert.Equal("新增章2,新增章1", Names((JArray)Tree(book, "book")[0]["children"]));
-            Assert.Equal(1000, (int)J(new Api_Catalog().Catalog_DragOrder("not json"))["msg"]);
+            Assert.Equal(1000, (int)Reply(new Api_Catalog().Catalog_DragOrder("not json"))["msg"]);
         }
 
         [Fact]
         public void Catalog_Action_hides_an_entry_unless_hidden_ones_are_asked_for()
         {
             string book = NewBook("隐藏");
-            JObject added = J(new Api_Catalog().Catalog_Add("volume", "book", book, ""));
+            JObject added = Reply(new Api_Catalog().Catalog_Add("volume", "book", book, ""));
             Assert.Equal(book, (string)added["data"]["attributes"]["bookguid"]);
             string volume = (string)added["data"]["attributes"]["guid"];
-            JObject hidden = J(new Api_Catalog().Catalog_Action("hide", volume));
+            JObject hidden = Reply(new Api_Catalog().Catalog_Action("hide", volume));
             Assert.Equal(0, (int)hidden["msg"]);
             Assert.Equal(book, (string)hidden["data"]["attributes"]["bookguid"]);
             Assert.Empty(Tree(book, "book"));

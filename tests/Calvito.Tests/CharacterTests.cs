@@ -38,7 +38,7 @@ namespace Calvito.Tests
             Assert.DoesNotContain("路人甲", byJob);
             Assert.Contains("路人甲", new Api_Character().Character_List(book, "", "0", "0"));
 
-            string group = (string)J(new Api_Character().Character_Group(book, ""))["data"];
+            string group = (string)Reply(new Api_Character().Character_Group(book, ""))["data"];
             Assert.Contains("<li>职业</li>", group);
             Assert.Contains("character_list('6','" + swordsman + "')\">剑客</a>", group);
         }
@@ -48,15 +48,15 @@ namespace Calvito.Tests
         {
             string book = NewBook("人物编辑");
             string folder = Add("volume", "sharacter", book, "");
-            Assert.Contains("id=\"txt_name\"", (string)J(new Api_Character().Characters_Act(book, folder, "0"))["data"]);
-            Assert.Equal(0, (int)J(Save("0", book, folder, "花无缺"))["msg"]);
+            Assert.Contains("id=\"txt_name\"", (string)Reply(new Api_Character().Characters_Act(book, folder, "0"))["data"]);
+            Assert.Equal(0, (int)Reply(Save("0", book, folder, "花无缺"))["msg"]);
             string id = Data_Sqlite.DataRow_GetField("MCid", "ATM_Characters where MCBookGuid='" + book + "'");
-            Assert.Contains("value=\"花无缺\"", (string)J(new Api_Character().Characters_Act(book, folder, id))["data"]);
-            Assert.Equal(0, (int)J(Save(id, book, folder, "小鱼儿"))["msg"]);
+            Assert.Contains("value=\"花无缺\"", (string)Reply(new Api_Character().Characters_Act(book, folder, id))["data"]);
+            Assert.Equal(0, (int)Reply(Save(id, book, folder, "小鱼儿"))["msg"]);
             Assert.Contains("小鱼儿", new Api_Character().Character_List(book, "", "0", "0"));
-            Assert.Equal(0, (int)J(new Api_Character().Characters_Delete(id))["msg"]);
+            Assert.Equal(0, (int)Reply(new Api_Character().Characters_Delete(id))["msg"]);
             Assert.Equal("", new Api_Character().Character_List(book, "", "0", "0"));
-            Assert.Equal(1000, (int)J(new Api_Character().Characters_Delete(id))["msg"]);
+            Assert.Equal(1000, (int)Reply(new Api_Character().Characters_Delete(id))["msg"]);
         }
 
         [Fact]

@@ -18,12 +18,12 @@ namespace Calvito.Tests
         {
             string book = NewBook("素材笔记");
             string note = Add("chapter", "material", book, Add("volume", "material", book, ""));
-            JObject shown = J(new Api_Materials().Materials_Show(note));
+            JObject shown = Reply(new Api_Materials().Materials_Show(note));
             Assert.Equal("新增素材1", (string)shown["data"]["tcname"]);
-            Assert.Equal(0, (int)J(new Api_Automatic_Save().Automatic_Save(note, "6", "笔记'内容", 4))["msg"]);
-            Assert.Equal("<p>笔记'内容</p><p><br></p><p><br></p>", (string)J(new Api_Topic().Topic_Show(note, "6"))["data"]["tccontent"]);
-            Assert.Equal(1000, (int)J(new Api_Topic().Topic_Show("none", "3"))["msg"]);
-            Assert.Equal(1000, (int)J(new Api_Materials().Materials_Show("none"))["msg"]);
+            Assert.Equal(0, (int)Reply(new Api_Automatic_Save().Automatic_Save(note, "6", "笔记'内容", 4))["msg"]);
+            Assert.Equal("<p>笔记'内容</p><p><br></p><p><br></p>", (string)Reply(new Api_Topic().Topic_Show(note, "6"))["data"]["tccontent"]);
+            Assert.Equal(1000, (int)Reply(new Api_Topic().Topic_Show("none", "3"))["msg"]);
+            Assert.Equal(1000, (int)Reply(new Api_Materials().Materials_Show("none"))["msg"]);
         }
 
         [Fact]
@@ -33,13 +33,13 @@ namespace Calvito.Tests
             string chapter = Chapter(book);
             Chapter(book);
             new Api_Automatic_Save().Automatic_Save(chapter, "3", "<p>十个字</p>", 10);
-            DataRowCheck(book, "10", "2", "2");
+            AssertBookCounts(book, "10", "2", "2");
             Assert.Equal("1", Data_Sqlite.DataRow_OnCount("ATM_Topic_History where THTopicGuid='" + chapter + "'"));
-            Assert.Equal(1, (int)J(new Api_Automatic_Save().Automatic_Save("none", "3", "x", 1))["msg"]);
-            Assert.Equal(1, (int)J(new Api_Automatic_Save().Automatic_Save(chapter, "9", "x", 1))["msg"]);
+            Assert.Equal(1, (int)Reply(new Api_Automatic_Save().Automatic_Save("none", "3", "x", 1))["msg"]);
+            Assert.Equal(1, (int)Reply(new Api_Automatic_Save().Automatic_Save(chapter, "9", "x", 1))["msg"]);
         }
 
-        private static void DataRowCheck(string book, string words, string volumes, string chapters)
+        private static void AssertBookCounts(string book, string words, string volumes, string chapters)
         {
             System.Data.DataRow dr = Data_Sqlite.iData_Row("select MNWords,MNVolumes,MNChapters From ATM_Novel where MNGUID='" + book + "'");
             Assert.Equal(words + "," + volumes + "," + chapters, dr[0] + "," + dr[1] + "," + dr[2]);
@@ -67,17 +67,17 @@ namespace Calvito.Tests
             new Api_Automatic_Save().Automatic_Save(chapter, "3", "<b>旧稿</b>", 2);
             new Api_Automatic_Save().Automatic_Save(chapter, "3", "新稿", 2);
             string oldest = Data_Sqlite.DataRow_GetField("THGuid", "ATM_Topic_History where THTopicGuid='" + chapter + "' order by THid");
-            string list = (string)J(new Api_Topic().Doc_HistoryList(chapter))["data"];
+            string list = (string)Reply(new Api_Topic().Doc_HistoryList(chapter))["data"];
             Assert.True(list.IndexOf("新稿") < list.IndexOf("旧稿"));
             Assert.Contains("字数(2)", list);
-            Assert.Equal("<b>旧稿</b>" + Environment.NewLine, (string)J(new Api_Topic().Perview_Topic(chapter, oldest, "history"))["data"]);
-            Assert.Equal("<p>新稿</p>", (string)J(new Api_Topic().Perview_Topic(chapter, oldest, "topic"))["data"]);
-            Assert.Equal("<b>旧稿</b>" + Environment.NewLine, (string)J(new Api_Topic().Topic_Restore(chapter, oldest))["data"]);
-            Assert.Equal(0, (int)J(new Api_Topic().Topic_History_Del(oldest))["msg"]);
-            Assert.DoesNotContain("旧稿", (string)J(new Api_Topic().Doc_HistoryList(chapter))["data"]);
-            Assert.Equal(1, (int)J(new Api_Topic().Topic_Restore(chapter, oldest))["msg"]);
-            Assert.Equal(1, (int)J(new Api_Topic().Perview_Topic(chapter, oldest, "history"))["msg"]);
-            Assert.Equal(1, (int)J(new Api_Topic().Topic_History_Del(oldest))["msg"]);
+            Assert.Equal("<b>旧稿</b>" + Environment.NewLine, (string)Reply(new Api_Topic().Perview_Topic(chapter, oldest, "history"))["data"]);
+            Assert.Equal("<p>新稿</p>", (string)Reply(new Api_Topic().Perview_Topic(chapter, oldest, "topic"))["data"]);
+            Assert.Equal("<b>旧稿</b>" + Environment.NewLine, (string)Reply(new Api_Topic().Topic_Restore(chapter, oldest))["data"]);
+            Assert.Equal(0, (int)Reply(new Api_Topic().Topic_History_Del(oldest))["msg"]);
+            Assert.DoesNotContain("旧稿", (string)Reply(new Api_Topic().Doc_HistoryList(chapter))["data"]);
+            Assert.Equal(1, (int)Reply(new Api_Topic().Topic_Restore(chapter, oldest))["msg"]);
+            Assert.Equal(1, (int)Reply(new Api_Topic().Perview_Topic(chapter, oldest, "history"))["msg"]);
+            Assert.Equal(1, (int)Reply(new Api_Topic().Topic_History_Del(oldest))["msg"]);
         }
 
         [Fact]
@@ -96,27 +96,27 @@ namespace Calvito.Tests
             Assert.Contains("<p>" + WebUtility.HtmlEncode("道士") + "</p>", people);
             Assert.DoesNotContain(WebUtility.HtmlEncode("李四"), people);
             Assert.Contains(WebUtility.HtmlEncode("李四"), new Api_Topic().Doc_CharacterList(book, "1", "0", "李"));
-            string groups = (string)J(new Api_Topic().Doc_CharacterGroup(book, ""))["data"];
+            string groups = (string)Reply(new Api_Topic().Doc_CharacterGroup(book, ""))["data"];
             Assert.Contains("class=\"lim-li1\">" + WebUtility.HtmlEncode("武技") + "</li>", groups);
             Assert.Contains("class=\"lim-li2\">" + WebUtility.HtmlEncode("太极拳") + "</li>", groups);
-            string setups = (string)J(new Api_Topic().Doc_SetupList(book))["data"];
+            string setups = (string)Reply(new Api_Topic().Doc_SetupList(book))["data"];
             Assert.True(setups.IndexOf("武技") < setups.IndexOf("太极拳"));
 
             string axis = Add("chapter", "synopsis", book, "");
             new Api_Synopsis().Synopsis_Save(book, axis, "", "清晨", "出发", "离开村庄");
             new Api_Synopsis().Synopsis_Save(book, axis, "", "", "赶路", "翻山");
-            string events = (string)J(new Api_Topic().Doc_SynopsisList(book))["data"];
+            string events = (string)Reply(new Api_Topic().Doc_SynopsisList(book))["data"];
             Assert.Contains(">清晨,出发,离开村庄</a>", events);
             Assert.Contains(">赶路,翻山</a>", events);
 
             string chapter = Chapter(book);
             new Api_Afflatus().Afflatus_Save(chapter, "", "1", "开篇梗概");
             new Api_Afflatus().Afflatus_Save(chapter, "", "7", "埋下伏笔");
-            string outline = (string)J(new Api_Topic().Doc_AfflatusList(chapter, "7", ""))["data"];
+            string outline = (string)Reply(new Api_Topic().Doc_AfflatusList(chapter, "7", ""))["data"];
             Assert.Contains("伏笔</label>", outline);
             Assert.DoesNotContain("开篇梗概", outline);
-            Assert.Contains("开篇梗概", (string)J(new Api_Topic().Doc_AfflatusList(chapter, "100", ""))["data"]);
-            Assert.Contains("开篇梗概", (string)J(new Api_Topic().Doc_AfflatusList(chapter, "7", "梗概"))["data"]);
+            Assert.Contains("开篇梗概", (string)Reply(new Api_Topic().Doc_AfflatusList(chapter, "100", ""))["data"]);
+            Assert.Contains("开篇梗概", (string)Reply(new Api_Topic().Doc_AfflatusList(chapter, "7", "梗概"))["data"]);
         }
 
         [Fact]
@@ -125,8 +125,8 @@ namespace Calvito.Tests
             string before = Data_Sqlite.DataRow_OnCount("ATM_Sensitive where SVFlag='1'");
             new Api_System().Sensitive_Save("", "坏蛋", "好人", "1");
             new Api_System().Sensitive_Save("", "停用词", "不换", "0");
-            Assert.Contains((int.Parse(before) + 1) + "条", (string)J(new Api_Topic().Exchange_Box())["data"]);
-            Assert.Equal("他是<ins class=\"docheigh\">好人</ins>，停用词", (string)J(new Api_Topic().Exchange_Word("1", "他是坏蛋，停用词"))["data"]);
+            Assert.Contains((int.Parse(before) + 1) + "条", (string)Reply(new Api_Topic().Exchange_Box())["data"]);
+            Assert.Equal("他是<ins class=\"docheigh\">好人</ins>，停用词", (string)Reply(new Api_Topic().Exchange_Word("1", "他是坏蛋，停用词"))["data"]);
         }
 
         [Fact]

@@ -32,8 +32,8 @@ namespace Calvito.Tests
         public void Exchange_Word_puts_the_sensitive_words_pinyin_or_its_replacement()
         {
             new Api_System().Sensitive_Save("", "妖怪", "精灵", "1");
-            Assert.Equal("山里有<ins class=\"docheigh\">yaoguai</ins>", (string)J(new Api_Topic().Exchange_Word("2", "山里有妖怪"))["data"]);
-            Assert.Equal("山里有<ins class=\"docheigh\">精灵</ins>", (string)J(new Api_Topic().Exchange_Word("1", "山里有妖怪"))["data"]);
+            Assert.Equal("山里有<ins class=\"docheigh\">yaoguai</ins>", (string)Reply(new Api_Topic().Exchange_Word("2", "山里有妖怪"))["data"]);
+            Assert.Equal("山里有<ins class=\"docheigh\">精灵</ins>", (string)Reply(new Api_Topic().Exchange_Word("1", "山里有妖怪"))["data"]);
         }
     }
 }

@@ -47,11 +47,11 @@ namespace Calvito.Tests
         {
             string book = NewBook("素材书");
             string folder = Add("volume", "material", book, "");
-            JObject reply = J(new Api_Andtocom().CalviToDownApi(book, folder, "material", Known));
+            JObject reply = Reply(new Api_Andtocom().CalviToDownApi(book, folder, "material", Known));
             Assert.Equal(0, (int)reply["msg"]);
-            JArray tree = (JArray)J(new Api_Catalog().Catalog_List(book, "material", "0", "asc"))["data"];
+            JArray tree = (JArray)Reply(new Api_Catalog().Catalog_List(book, "material", "0", "asc"))["data"];
             Assert.Equal("江南古镇", (string)tree.Single()["children"].Single()["text"]);
-            Assert.Equal("<p>小桥流水，白墙黛瓦，青石板路。</p><p><br></p><p><br></p>", (string)J(new Api_Materials().Materials_Show(Known))["data"]["tccontent"]);
+            Assert.Equal("<p>小桥流水，白墙黛瓦，青石板路。</p><p><br></p><p><br></p>", (string)Reply(new Api_Materials().Materials_Show(Known))["data"]["tccontent"]);
         }
 
         [Fact]
@@ -65,7 +65,7 @@ namespace Calvito.Tests
                 Data_Sqlite.iData_Update("create trigger fail_insert before insert on " + table + " begin select raise(abort, 'full'); end");
                 try
                 {
-                    Assert.Equal(1, (int)J(new Api_Andtocom().CalviToDownApi(book, folder, "material", Known))["msg"]);
+                    Assert.Equal(1, (int)Reply(new Api_Andtocom().CalviToDownApi(book, folder, "material", Known))["msg"]);
                 }
                 finally
                 {
@@ -79,7 +79,7 @@ namespace Calvito.Tests
         {
             string book = NewBook("空素材");
             string folder = Add("volume", "material", book, "");
-            JObject reply = J(new Api_Andtocom().CalviToDownApi(book, folder, "material", "00000000000000000000000000000000"));
+            JObject reply = Reply(new Api_Andtocom().CalviToDownApi(book, folder, "material", "00000000000000000000000000000000"));
             Assert.Equal(3, (int)reply["msg"]);
             Assert.Equal("没有该素材。", (string)reply["merror"]);
             Assert.Equal("0", Data_Sqlite.DataRow_OnCount("ATM_Catalog where TMpguid='" + folder + "'"));
@@ -88,7 +88,7 @@ namespace Calvito.Tests
         [Fact]
         public void CalviToDownBox_returns_the_dialog_with_the_title()
         {
-            JObject reply = J(new Api_Andtocom().CalviToDownBox("b", "c", "material", Known, "江南古镇", "1"));
+            JObject reply = Reply(new Api_Andtocom().CalviToDownBox("b", "c", "material", Known, "江南古镇", "1"));
             Assert.Equal(0, (int)reply["msg"]);
             Assert.Contains("江南古镇", (string)reply["data"]);
         }

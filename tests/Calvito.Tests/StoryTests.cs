@@ -11,7 +11,7 @@ namespace Calvito.Tests
     {
         private static JToken Node(string doc, string id)
         {
-            return J(new Api_Story().Data_Int(doc))["list"].Single(n => (string)n["sid"] == id);
+            return Reply(new Api_Story().Data_Int(doc))["list"].Single(n => (string)n["sid"] == id);
         }
 
         [Fact]
@@ -19,15 +19,15 @@ namespace Calvito.Tests
         {
             Api_Story story = new Api_Story();
             string doc = NewBook("故事树");
-            JObject tree = J(story.Data_Int(doc));
+            JObject tree = Reply(story.Data_Int(doc));
             Assert.Equal("1", (string)tree["total"]);
             string root = (string)tree["list"][0]["sid"];
-            Assert.Equal("1", (string)J(story.Data_Int(doc))["total"]);
+            Assert.Equal("1", (string)Reply(story.Data_Int(doc))["total"]);
 
-            JObject child = J(story.Story_NodeAdd(doc, root, "120px", "300px"));
+            JObject child = Reply(story.Story_NodeAdd(doc, root, "120px", "300px"));
             string a = (string)child["sid"];
             Assert.Equal("1", (string)child["sgrade"]);
-            string b = (string)J(story.Story_NodeAdd(doc, root, "0", "0"))["sid"];
+            string b = (string)Reply(story.Story_NodeAdd(doc, root, "0", "0"))["sid"];
             Assert.Equal("error", story.Story_NodeAdd(doc, "0", "1", "1"));
             Assert.Equal("ok", story.Story_NodeEdit(a, "相遇", "130px", "310px"));
             Assert.Equal("相遇", (string)Node(doc, a)["sname"]);
@@ -48,7 +48,7 @@ namespace Calvito.Tests
             Assert.Equal(b + ",ok", (string)Node(doc, root)["snodeto"]);
             Assert.Equal("ok", story.Story_NodeDel(doc, "window" + b));
             Assert.Equal("ok", (string)Node(doc, root)["snodeto"]);
-            Assert.Equal("2", (string)J(story.Data_Int(doc))["total"]);
+            Assert.Equal("2", (string)Reply(story.Data_Int(doc))["total"]);
             story.Story_LinksAdd(doc, root, a);
             Assert.Equal("ok", story.Story_LinksAllDel(doc));
             Assert.Equal("", story.ThinlinkJson(doc));
@@ -60,8 +60,8 @@ namespace Calvito.Tests
         {
             Api_Story story = new Api_Story();
             string doc = NewBook("坐标");
-            string root = (string)J(story.Data_Int(doc))["list"][0]["sid"];
-            string a = (string)J(story.Story_NodeAdd(doc, root, "100", "100"))["sid"];
+            string root = (string)Reply(story.Data_Int(doc))["list"][0]["sid"];
+            string a = (string)Reply(story.Story_NodeAdd(doc, root, "100", "100"))["sid"];
             Assert.Equal("ok", story.Story_NodeSaver("window" + a, "222", "333"));
             Assert.Equal("333", (string)Node(doc, a)["sleft"]);
             JArray all = new JArray { new JObject { ["sid"] = root, ["stop"] = "60", ["sleft"] = "70" }, new JObject { ["sid"] = a, ["stop"] = "80", ["sleft"] = "90" } };

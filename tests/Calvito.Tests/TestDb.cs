@@ -23,7 +23,7 @@ namespace Calvito.Tests
 
     public static class TestDb
     {
-        public static JObject J(string json)
+        public static JObject Reply(string json)
         {
             return JObject.Parse(json);
         }
@@ -44,7 +44,7 @@ namespace Calvito.Tests
         {
             string form = new JObject { ["guid"] = "", ["title"] = title, ["tcover"] = "", ["tremark"] = "", ["flag"] = 1,
                 ["synopsis"] = 1, ["sharacter"] = 1, ["catalog"] = 1, ["story"] = 1, ["material"] = 1, ["ideas"] = 1, ["rules"] = 1 }.ToString();
-            JObject reply = J(new Api_Novel().Book_Save(form));
+            JObject reply = Reply(new Api_Novel().Book_Save(form));
             Assert.Equal(0, (int)reply["msg"]);
             return Regex.Match((string)reply["data"], "class=\"ib-name\" id=\"([0-9a-f]{32})\"").Groups[1].Value;
         }
@@ -54,7 +54,7 @@ namespace Calvito.Tests
         /// </summary>
         public static string Add(string flag, string mode, string book, string parent)
         {
-            JObject reply = J(new Api_Catalog().Catalog_Add(flag, mode, book, parent));
+            JObject reply = Reply(new Api_Catalog().Catalog_Add(flag, mode, book, parent));
             Assert.Equal(0, (int)reply["msg"]);
             return (string)reply["data"]["attributes"]["guid"];
         }

@@ -8,14 +8,14 @@ using static Calvito.Tests.TestDb;
 namespace Calvito.Tests
 {
     [Collection("db")]
-    public class BuildTests
+    public class WritingFlowTests
     {
         [Fact]
         public void Book_Save_creates_a_book_that_Novel_List_shows()
         {
             string book = NewBook("长夜行");
             Assert.Equal(32, book.Length);
-            Assert.Contains("长夜行", (string)J(new Api_Novel().Novel_List())["data"]);
+            Assert.Contains("长夜行", (string)Reply(new Api_Novel().Novel_List())["data"]);
         }
 
         [Fact]
@@ -24,7 +24,7 @@ namespace Calvito.Tests
             string book = NewBook("卷章");
             string volume = Add("volume", "book", book, "");
             Add("chapter", "book", book, volume);
-            JArray tree = (JArray)J(new Api_Catalog().Catalog_List(book, "book", "0", "asc"))["data"];
+            JArray tree = (JArray)Reply(new Api_Catalog().Catalog_List(book, "book", "0", "asc"))["data"];
             JToken node = tree.Single();
             Assert.Equal("新增卷1", (string)node["text"]);
             Assert.Equal("新增章1", (string)node["children"].Single()["text"]);
@@ -35,10 +35,10 @@ namespace Calvito.Tests
         {
             string book = NewBook("存稿");
             string chapter = Add("chapter", "book", book, Add("volume", "book", book, ""));
-            Assert.Equal(0, (int)J(new Api_Topic().Topic_Show(chapter, "3"))["msg"]);
+            Assert.Equal(0, (int)Reply(new Api_Topic().Topic_Show(chapter, "3"))["msg"]);
             string html = "<p class=\"a\">他说：'走吧'</p>\n<p>第二段</p>";
-            Assert.Equal(0, (int)J(new Api_Automatic_Save().Automatic_Save(chapter, "3", html, 9))["msg"]);
-            Assert.Equal("<p>" + html + "</p><p><br></p><p><br></p>", (string)J(new Api_Topic().Topic_Show(chapter, "3"))["data"]["tccontent"]);
+            Assert.Equal(0, (int)Reply(new Api_Automatic_Save().Automatic_Save(chapter, "3", html, 9))["msg"]);
+            Assert.Equal("<p>" + html + "</p><p><br></p><p><br></p>", (string)Reply(new Api_Topic().Topic_Show(chapter, "3"))["data"]["tccontent"]);
         }
 
         [Fact]
