@@ -21,8 +21,8 @@ namespace Calvito.Tests
         public void Character_List_filters_by_folder_and_category()
         {
             string book = NewBook("人物书");
-            new Api_Setup().Setup_Template_Save(new JObject { ["guid"] = book, ["flag6"] = 1 }.ToString());
-            string jobs = Data_Sqlite.DataRow_GetField("TMGuid", "ATM_Catalog where TMBGuid='" + book + "' and TMPubFlag='6'");
+            Template(book, "flag6");
+            string jobs = Group(book, "6");
             new Api_Setup().Setup_Act_Save(book, jobs, "", "剑客", "");
             string swordsman = Data_Sqlite.DataRow_GetField("TMid", "ATM_Catalog where TMpguid='" + jobs + "'");
             string folder = Add("volume", "sharacter", book, "");

@@ -84,8 +84,8 @@ namespace Calvito.Tests
         public void Side_panels_list_what_can_be_inserted_into_the_text()
         {
             string book = NewBook("侧栏");
-            new Api_Setup().Setup_Template_Save(new JObject { ["guid"] = book, ["flag1"] = 1 }.ToString());
-            string group = Data_Sqlite.DataRow_GetField("TMGuid", "ATM_Catalog where TMBGuid='" + book + "' and TMPubFlag='1'");
+            Template(book, "flag1");
+            string group = Group(book, "1");
             new Api_Setup().Setup_Act_Save(book, group, "", "太极拳", "以柔克刚");
             string skill = Data_Sqlite.DataRow_GetField("TMid", "ATM_Catalog where TMpguid='" + group + "'");
             new Api_Character().Characters_Save(new JObject { ["cid"] = "0", ["bookguid"] = book, ["docguid"] = "", ["tname"] = "张三", ["templ1"] = skill, ["templ6_name"] = "道士" }.ToString());

@@ -10,16 +10,6 @@ namespace Calvito.Tests
     [Collection("db")]
     public class SetupTests
     {
-        private static string Template(string book, string flag)
-        {
-            return new Api_Setup().Setup_Template_Save(new JObject { ["guid"] = book, [flag] = 1 }.ToString());
-        }
-
-        private static string Group(string book, string pubflag)
-        {
-            return Data_Sqlite.DataRow_GetField("TMGuid", "ATM_Catalog where TMBGuid='" + book + "' and TMPubFlag='" + pubflag + "'");
-        }
-
         [Fact]
         public void SetupGroup_Edit_and_Setup_Save_rename_a_group()
         {

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Text.RegularExpressions;
+using Calvito.Data;
 using Calvito.WTClass;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -67,6 +68,22 @@ namespace Calvito.Tests
             string chapter = Add("chapter", "book", book, Add("volume", "book", book, ""));
             new Api_Topic().Topic_Show(chapter, "3");
             return chapter;
+        }
+
+        /// <summary>
+        /// Saves the settings template form with one group flag ("flag1".."flag6") switched on.
+        /// </summary>
+        public static string Template(string book, string flag)
+        {
+            return new Api_Setup().Setup_Template_Save(new JObject { ["guid"] = book, [flag] = 1 }.ToString());
+        }
+
+        /// <summary>
+        /// The guid of the book's template group with that TMPubFlag.
+        /// </summary>
+        public static string Group(string book, string pubflag)
+        {
+            return Data_Sqlite.DataRow_GetField("TMGuid", "ATM_Catalog where TMBGuid='" + book + "' and TMPubFlag='" + pubflag + "'");
         }
     }
 }
